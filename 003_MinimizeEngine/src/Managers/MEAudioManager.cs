@@ -1,0 +1,170 @@
+using System.Collections.Generic;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Audio;
+using Microsoft.Xna.Framework.Content;
+using Microsoft.Xna.Framework.GamerServices;
+using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework.Input;
+using Microsoft.Xna.Framework.Media;
+using MinimizeEngine;
+
+namespace MinimizeEngine.Managers
+{
+    /// <summary>
+    /// Static registry of loaded songs and sound effects keyed by name, shared by every instance;
+    /// the methods are static so they work without a component reference.
+    /// </summary>
+    public class MEAudioManager : GameComponent
+    {
+        #region Private Members
+
+        private static Dictionary<string, SoundEffect> mLoadedSoundEffects = new Dictionary<string, SoundEffect>();
+
+        private static Dictionary<string, Song> mLoadedSongs = new Dictionary<string, Song>();
+        #endregion
+
+        #region Constructors
+
+        public MEAudioManager(Game game)
+            : base(game)
+        {
+        }
+
+        #endregion
+
+        #region Methods
+
+        public override void Initialize()
+        {
+            base.Initialize();
+        }
+
+        public static void LoadSong(string soundName, string pathName)
+        {
+            if (!string.IsNullOrEmpty(soundName) && !string.IsNullOrEmpty(pathName))
+            {
+                // Dictionary.Add throws on a name already loaded, so each name may be loaded once;
+                // an empty name or path is silently ignored.
+                mLoadedSongs.Add(soundName, ContentManager.Load<Song>(pathName));
+            }
+        }
+
+        public static bool IsPlaying()
+        {
+            if (MediaPlayer.State == MediaState.Playing)
+            {
+                return true;
+            }
+            return false;
+        }
+
+        public static bool IsPaused()
+        {
+            if (MediaPlayer.State == MediaState.Paused)
+            {
+                return true;
+            }
+            return false;
+        }
+
+        public static bool IsStopped()
+        {
+            if (MediaPlayer.State == MediaState.Stopped)
+            {
+                return true;
+            }
+            return false;
+        }
+
+        public static void PlaySong(string soundName)
+        {
+            if (!string.IsNullOrEmpty(soundName))
+            {
+                // Only starts when nothing is playing; a call while a song plays or is paused does
+                // nothing, so stop first to switch songs.
+                if (MediaPlayer.State == MediaState.Stopped)
+                {
+                    // An unknown name throws KeyNotFoundException; the song must have been loaded
+                    // under this name first.
+                    MediaPlayer.Play(mLoadedSongs[soundName]);
+                }
+            }
+        }
+
+        public static void NextSong()
+        {
+            MediaPlayer.MoveNext();
+        }
+
+        public static void PreviousSong()
+        {
+            MediaPlayer.MovePrevious();
+        }
+
+        public static void SetShuffle(bool shuffle)
+        {
+            MediaPlayer.IsShuffled = shuffle;
+        }
+
+        public static void SetRepeated(bool repeat)
+        {
+            MediaPlayer.IsRepeating = repeat;
+        }
+
+        public static void StopPlaying()
+        {
+            MediaPlayer.Stop();
+        }
+
+        public static void PausePlaying()
+        {
+            MediaPlayer.Pause();
+        }
+
+        public static void ResumePlaying()
+        {
+            MediaPlayer.Resume();
+        }
+
+        public static void LoadSoundEffect(string soundName, string pathName)
+        {
+            if (!string.IsNullOrEmpty(soundName) && !string.IsNullOrEmpty(pathName))
+            {
+                mLoadedSoundEffects.Add(soundName, ContentManager.Load<SoundEffect>(pathName));
+            }
+        }
+
+        public static void PlaySoundEffect(string soundName)
+        {
+            if (!string.IsNullOrEmpty(soundName))
+            {
+                // Each call creates a new instance, so several plays of the same effect can
+                // overlap; an unknown name throws KeyNotFoundException.
+                mLoadedSoundEffects[soundName].CreateInstance().Play();
+            }
+        }
+
+        public static void StopSoundEffect(string soundName)
+        {
+            if (!string.IsNullOrEmpty(soundName))
+            {
+                // This stops a freshly created instance, not one started by PlaySoundEffect, so a
+                // sound already playing keeps playing.
+                mLoadedSoundEffects[soundName].CreateInstance().Stop();
+            }
+        }
+
+        public static void PauseSoundEffect(string soundName)
+        {
+            if (!string.IsNullOrEmpty(soundName))
+            {
+                // As with stop, the pause acts on a new instance and leaves earlier playing
+                // instances untouched.
+                mLoadedSoundEffects[soundName].CreateInstance().Pause();
+            }
+        }
+
+        #endregion
+
+    }
+}
