@@ -9,7 +9,6 @@ using Microsoft.Xna.Framework.Storage;
 using Microsoft.Xna.Framework.GamerServices;
 
 using System.Threading;
-using System.Windows.Forms;
 
 using System.IO;
 
@@ -31,18 +30,6 @@ namespace BraleVex
         /// is always echoed.
         /// </summary>
         TXTFILE = NORM + DEBUG
-    }
-
-    //This will define what features to show/allow the user
-    public enum UsageLevel
-    {
-        /// <summary>
-        /// Dispatch, setCVar and AutoComplete refuse or hide an entry whose UsageLevel is
-        /// numerically lower than the user's level.
-        /// </summary>
-        NORMAL = 0, //Can show commands/cvars that have UsageLevel 0 or higher
-        DEBUG = 1,  //Can show commands/cvars that have UsageLevel 1 or higher
-        DEBUGDEV = 2   //Can show commands/cvars that have UsageLevel 2 and make the console run in 'developer' mode
     }
 
     public class Console : DrawableGameComponent
@@ -801,11 +788,12 @@ namespace BraleVex
         //Big BAD handle part. this sucker.
         private void HandleKeyPress(Keys key)
         {
-            // Tilde opens the console. Because m_bJustOpened is set at the same time, the same
-            // press does not fall through to the close check below.
+            // Tilde opens the console, and that press neither closes it again nor types its
+            // character into the input line.
             if (key == Keys.OemTilde && !DrawConsole)
             {
                 DrawConsole = true;
+                return;
             }
 
             if (!DrawConsole)

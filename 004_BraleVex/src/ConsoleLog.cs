@@ -2,18 +2,6 @@ using Microsoft.Xna.Framework;
 
 namespace BraleVex
 {
-	/// <summary>
-	/// Values rise with severity, from TXTFILE at 0 to FAIL at 4.
-	/// </summary>
-	public enum ConsoleLevel
-	{
-		TXTFILE=0,
-		DEBUG=1,
-		NORM=2,
-		WARN=3,
-		FAIL=4
-	}
-
 	public enum CVarType
 	{
 		INT=0,
