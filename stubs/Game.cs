@@ -164,7 +164,7 @@ namespace Microsoft.Xna.Framework
         public bool IsFixedTimeStep { get; set; }
         public bool IsMouseVisible { get; set; }
         /// <summary>True while the game window has the focus; a game without a window (under test) counts as active.</summary>
-        public bool IsActive { get { return Window.Form == null || WinForms.Form.ActiveForm == Window.Form; } }
+        public bool IsActive { get { return Window.Form == null || Window.Form.ContainsFocus; } }
         public GraphicsDevice GraphicsDevice
         {
             get

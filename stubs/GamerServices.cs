@@ -1,7 +1,11 @@
 // Stand-in for XNA 3.1's Microsoft.Xna.Framework.GamerServices and .Storage: the Guide's
 // storage-device selector gives a device whose containers are real folders on disk
-// (under the user's Documents/SavedGames), and sign-in signs in one local gamer.
+// (under the user's Documents/SavedGames), and sign-in signs in one local gamer at once (no sign-in
+// service: the gamertag is the user's name and the process id).
 using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Diagnostics;
 using System.IO;
 using System.Threading;
 using Microsoft.Xna.Framework.Storage;
@@ -32,6 +36,13 @@ namespace Microsoft.Xna.Framework.GamerServices
         }
 
         public static StorageDevice EndShowStorageDeviceSelector(IAsyncResult result) { return new StorageDevice(); }
+
+        /// <summary>Signs in one local gamer at once, named after the user and this process.</summary>
+        public static void ShowSignIn(int paneCount, bool onlineOnly)
+        {
+            if (Gamer.SignedInGamers.Count == 0)
+                Gamer.SignIn(new SignedInGamer { Gamertag = Environment.UserName + "-" + Process.GetCurrentProcess().Id, PlayerIndex = PlayerIndex.One });
+        }
     }
 }
 
@@ -56,5 +67,21 @@ namespace Microsoft.Xna.Framework.Storage
         internal StorageContainer(string path) { Path = path; }
         public string Path { get; private set; }
         public void Dispose() { }
+    }
+}
+
+namespace Microsoft.Xna.Framework.GamerServices
+{
+    public class Gamer
+    {
+        public string Gamertag { get; internal set; }
+        private static readonly List<SignedInGamer> sSignedIn = new List<SignedInGamer>();
+        public static ReadOnlyCollection<SignedInGamer> SignedInGamers { get { return sSignedIn.AsReadOnly(); } }
+        internal static void SignIn(SignedInGamer gamer) { sSignedIn.Add(gamer); }
+    }
+
+    public class SignedInGamer : Gamer
+    {
+        public PlayerIndex PlayerIndex { get; internal set; }
     }
 }

@@ -324,7 +324,12 @@ namespace Microsoft.Xna.Framework.Graphics
         private Drawing.Graphics mTarget;
         public SpriteBatch(GraphicsDevice graphicsDevice) { mDevice = graphicsDevice; }
 
-        public void Begin() { mTarget = mDevice.BackBuffer; }
+        public void Begin()
+        {
+            mTarget = mDevice.BackBuffer;
+            mTarget.InterpolationMode = Drawing.Drawing2D.InterpolationMode.NearestNeighbor;
+            mTarget.PixelOffsetMode = Drawing.Drawing2D.PixelOffsetMode.Half;
+        }
         public void Begin(SpriteBlendMode blendMode) { Begin(); }
         public void Begin(SpriteBlendMode blendMode, SpriteSortMode sortMode, SaveStateMode stateMode) { Begin(); }
         public void End() { mTarget.Dispose(); mTarget = null; }

@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Linq;
 using System.Windows.Forms;
 using MinimizeEngine.Entities;
-using MinimizeEngine.Framework;
 using MinimizeEngine.Managers;
 
 

@@ -15,6 +15,7 @@ using MinimizeEngine.Engine_Components;
 using MinimizeEngine.Engine_Components.Console;
 using MinimizeEngine.Managers;
 using BraleVex;
+using ButtonState = Microsoft.Xna.Framework.Input.ButtonState;
 #endregion
 
 namespace MinimizeEngine
@@ -231,8 +232,8 @@ namespace MinimizeEngine
             // screen manager has to exist before this point.
             mConsole = new BraleVex.Console(this, MEScreenManager.SpriteBatch, null);
             mConsole.DrawConsole = false;
-            mConsole.UserLevel = UsageLevel.Developer;
-            mConsole.SetTextColour(Color.Red, ConsoleLevel.Status);
+            mConsole.UserLevel = UsageLevel.DEBUGDEV;
+            mConsole.SetTextColour(Color.Red, ConsoleLevel.DEBUG);
 
             this.Components.Add(mConsole);
             #endregion
@@ -291,6 +292,9 @@ namespace MinimizeEngine
             mConsole.RegisterCommand(cmdCmdCreateCube);
 
             cmdCmdCreateCube = new Command_OpenForm();
+            mConsole.RegisterCommand(cmdCmdCreateCube);
+
+            cmdCmdCreateCube = new Command_RestartDevice();
             mConsole.RegisterCommand(cmdCmdCreateCube);
 
             CVar_Language cvarCvarLanguage = new CVar_Language();

@@ -139,9 +139,9 @@ namespace MinimizeEngine.Components
 
             // The ray uses the device's current viewport, not the stored mViewport, and an
             // identity world so the result is in world space.
-            Vector3 nearPoint = DeviceManager.GraphicsDevice.Viewport.Unproject(nearSource, Parent.Projection, Parent.View, transform);
+            Vector3 nearPoint = MinimizeEngine.DeviceManager.GraphicsDevice.Viewport.Unproject(nearSource, Parent.Projection, Parent.View, transform);
 
-            Vector3 farPoint = DeviceManager.GraphicsDevice.Viewport.Unproject(farSource, Parent.Projection, Parent.View, transform);
+            Vector3 farPoint = MinimizeEngine.DeviceManager.GraphicsDevice.Viewport.Unproject(farSource, Parent.Projection, Parent.View, transform);
 
             Vector3 direction = farPoint - nearPoint;
 

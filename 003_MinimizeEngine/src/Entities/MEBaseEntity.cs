@@ -108,6 +108,7 @@ namespace MinimizeEngine.Entities
             mat.Right = Vector3.Cross(mat.Forward, unitVector);
             //compute the up vector from right and forward
             mat.Up = Vector3.Cross(mat.Right, mat.Forward);
+            mRotation = mat;
         }
 
         #endregion

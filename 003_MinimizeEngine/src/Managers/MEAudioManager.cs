@@ -45,7 +45,7 @@ namespace MinimizeEngine.Managers
             {
                 // Dictionary.Add throws on a name already loaded, so each name may be loaded once;
                 // an empty name or path is silently ignored.
-                mLoadedSongs.Add(soundName, ContentManager.Load<Song>(pathName));
+                mLoadedSongs.Add(soundName, MinimizeEngine.ContentManager.Load<Song>(pathName));
             }
         }
 
@@ -130,7 +130,7 @@ namespace MinimizeEngine.Managers
         {
             if (!string.IsNullOrEmpty(soundName) && !string.IsNullOrEmpty(pathName))
             {
-                mLoadedSoundEffects.Add(soundName, ContentManager.Load<SoundEffect>(pathName));
+                mLoadedSoundEffects.Add(soundName, MinimizeEngine.ContentManager.Load<SoundEffect>(pathName));
             }
         }
 

@@ -58,7 +58,7 @@ namespace MinimizeEngine.Managers
             // Creates main camera
             MEBaseEntity entity = new MEBaseEntity("MainCamera", Vector3.Zero, Matrix.Identity);
             // 45° field of view, near plane 0.5 and far plane 100000.
-            mDefaultCamera = new MECameraComponent(entity,MathHelper.PiOver4, DeviceManager.GraphicsDevice.Viewport.AspectRatio, 0.5f, 100000f);
+            mDefaultCamera = new MECameraComponent(entity,MathHelper.PiOver4, MinimizeEngine.DeviceManager.GraphicsDevice.Viewport.AspectRatio, 0.5f, 100000f);
 
             // Sets the position of the camera
             mDefaultCamera.Parent.Position = new Vector3(0, 500, 300);

@@ -57,7 +57,7 @@ namespace MinimizeEngine.Managers
         public void Update()
         {
             // Input is only read while the console is not drawn
-            if (!Console.DrawConsole)
+            if (!MinimizeEngine.Console.DrawConsole)
             {
 
                 // remember where the controls were last frame

@@ -176,7 +176,6 @@ namespace MinimizeEngine.Managers
                     possibleDist = MECollisionFunctions.RayIntersectsModel(cameraRay,
                                                                     (MERenderComponent)baseComponent,
                                                                     out isInsideBounds,
-                                                                    out triangleHitPoint,
                                                                     out vert1,
                                                                     out vert2,
                                                                     out vert3);

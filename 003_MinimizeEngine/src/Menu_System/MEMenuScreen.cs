@@ -189,7 +189,7 @@ namespace MinimizeEngine.Menu_System
             }
 
             // Position, origin, colour and scale of the title
-            Vector2 titlePosition = new Vector2(DeviceManager.GraphicsDevice.Viewport.Width/ 2, 80);
+            Vector2 titlePosition = new Vector2(MinimizeEngine.DeviceManager.GraphicsDevice.Viewport.Width/ 2, 80);
             // Half the measured text size as origin centres the title on the middle of the
             // viewport, scaled by 1.25.
             Vector2 titleOrigin = font.MeasureString(mMenuTitleText) / 2;

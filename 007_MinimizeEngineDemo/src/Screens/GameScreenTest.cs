@@ -4,7 +4,6 @@ using Microsoft.Xna.Framework.Input;
 using MinimizeEngine.Entities.Grid_System;
 using MinimizeEngine.Managers;
 using MinimizeEngine.Screens;
-using MinimizeEngine.MinimizeEngine;
 using MinimizeEngine.Components.Render;
 namespace MinimizeEngineDemo.Screens
 {

@@ -1,7 +1,6 @@
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using MinimizeEngine.Screens;
-using MinimizeEngine.MinimizeEngine;
 using MinimizeEngine.Managers;
 
 namespace MinimizeEngineDemo.Screens

@@ -1,8 +1,6 @@
 using System;
-using MinimizeEngine.Input;
 using MinimizeEngine.Menu_System;
 using MinimizeEngine.Screens;
-using MinimizeEngine.MinimizeEngine;
 using MinimizeEngine.Managers;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;

@@ -81,7 +81,7 @@ namespace MinimizeEngine.Components.Render
         {
             // The bounding sphere is read right after loading, so the model's tag data must
             // already be present.
-            mModel = ContentManager.Load<Model>(modelPath);
+            mModel = MinimizeEngine.ContentManager.Load<Model>(modelPath);
             LoadBoundingSphereAndBox();
 
             MESceneGraphManager.AddComponent(this);
@@ -101,11 +101,11 @@ namespace MinimizeEngine.Components.Render
             {
                 case PrimitiveShape.Cube:
                     {
-                        mModel = ContentManager.Load<Model>("Content/Models/Primitives/Cube");
+                        mModel = MinimizeEngine.ContentManager.Load<Model>("Content/Models/Primitives/Cube");
                     }break;
                 case PrimitiveShape.Sphere:
                     {
-                        mModel = ContentManager.Load<Model>("Content/Models/Primitives/Sphere");
+                        mModel = MinimizeEngine.ContentManager.Load<Model>("Content/Models/Primitives/Sphere");
                     } break;
             }
 
@@ -164,9 +164,9 @@ namespace MinimizeEngine.Components.Render
             {
                 // Set every draw because other components such as the grid turn alpha blending and
                 // testing on.
-                DeviceManager.GraphicsDevice.RenderState.DepthBufferEnable = true;
-                DeviceManager.GraphicsDevice.RenderState.AlphaBlendEnable = false;
-                DeviceManager.GraphicsDevice.RenderState.AlphaTestEnable = false;
+                MinimizeEngine.DeviceManager.GraphicsDevice.RenderState.DepthBufferEnable = true;
+                MinimizeEngine.DeviceManager.GraphicsDevice.RenderState.AlphaBlendEnable = false;
+                MinimizeEngine.DeviceManager.GraphicsDevice.RenderState.AlphaTestEnable = false;
 
                 Matrix[] transforms = new Matrix[mModel.Bones.Count];
                 // Copy the bone transformations to an array. These bones are containing the transformations
@@ -198,7 +198,7 @@ namespace MinimizeEngine.Components.Render
 
                 if (Parent.DrawBoundingSphere)
                 {
-                    BoundingSphereRenderer.Render(Parent.BoundingSphere, DeviceManager.GraphicsDevice,
+                    BoundingSphereRenderer.Render(Parent.BoundingSphere, MinimizeEngine.DeviceManager.GraphicsDevice,
                         MECameraManager.mActiveCamera.Parent.View, MECameraManager.mActiveCamera.Parent.Projection, Color.Magenta);
                 }
             }

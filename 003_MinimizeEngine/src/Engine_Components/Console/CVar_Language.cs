@@ -10,7 +10,7 @@ namespace MinimizeEngine.Engine_Components.Console
     public class CVar_Language : CVar
     {
         public CVar_Language()
-            : base("Language", "English", CVarType.String, UsageLevel.Shipping, true)
+            : base("Language", "English", CVarType.STRING, UsageLevel.NORMAL, true)
         {
         }
 

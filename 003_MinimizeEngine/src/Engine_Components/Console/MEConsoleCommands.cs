@@ -13,7 +13,7 @@ namespace MinimizeEngine.Engine_Components.Console
     public class Command_RestartDevice : Command
     {
         public Command_RestartDevice()
-            : base("restartDevice", "Restarts the Device (Refreshes Screen Width, etc.)", UsageLevel.designer)
+            : base("restartDevice", "Restarts the Device (Refreshes Screen Width, etc.)", UsageLevel.DEV)
         {
 
         }
@@ -28,7 +28,7 @@ namespace MinimizeEngine.Engine_Components.Console
     public class Command_OpenForm : Command
     {
         public Command_OpenForm()
-            : base("openForm", "Opens Scene Graph Form", UsageLevel.designer)
+            : base("openForm", "Opens Scene Graph Form", UsageLevel.DEV)
         {
 
         }
@@ -44,7 +44,7 @@ namespace MinimizeEngine.Engine_Components.Console
     {
         // For Testing Purposes
         public Command_PlaySong()
-            : base("playSong", "Play a Song from the Minimize Engine Media Library", UsageLevel.designer)
+            : base("playSong", "Play a Song from the Minimize Engine Media Library", UsageLevel.DEV)
         {
         }
 
@@ -62,7 +62,7 @@ namespace MinimizeEngine.Engine_Components.Console
     {
         // For Testing Purposes
         public Command_StopSong()
-            : base("stopSong", "Stop the Audio Playback", UsageLevel.designer)
+            : base("stopSong", "Stop the Audio Playback", UsageLevel.DEV)
         {
         }
 
@@ -77,7 +77,7 @@ namespace MinimizeEngine.Engine_Components.Console
     {
         // For Testing Purposes
         public Command_PauseSong()
-            : base("pauseSong", "Pause the currently Playing Song", UsageLevel.designer)
+            : base("pauseSong", "Pause the currently Playing Song", UsageLevel.DEV)
         {
         }
 
@@ -92,7 +92,7 @@ namespace MinimizeEngine.Engine_Components.Console
     {
         // For Testing Purposes
         public Command_ResumeSong()
-            : base("resumeSong", "Resume the currently Paused Song", UsageLevel.designer)
+            : base("resumeSong", "Resume the currently Paused Song", UsageLevel.DEV)
         {
         }
 
@@ -112,7 +112,7 @@ namespace MinimizeEngine.Engine_Components.Console
     public class Command_CreateCube : Command
     {
         public Command_CreateCube()
-            : base("createCube", "Creates a new Cube by default in front of the Camera. Usage x y z.", UsageLevel.designer)
+            : base("createCube", "Creates a new Cube by default in front of the Camera. Usage x y z.", UsageLevel.DEV)
         {
 
         }
@@ -162,7 +162,7 @@ namespace MinimizeEngine.Engine_Components.Console
     public class Command_CreateSphere : Command
     {
         public Command_CreateSphere()
-            : base("createSphere", "Creates a new Sphere by default in front of the Camera. Usage x y z.", UsageLevel.designer)
+            : base("createSphere", "Creates a new Sphere by default in front of the Camera. Usage x y z.", UsageLevel.DEV)
         {
 
         }
@@ -207,7 +207,7 @@ namespace MinimizeEngine.Engine_Components.Console
     public class Command_CreateShip : Command
     {
         public Command_CreateShip()
-            : base("createShip", "Creates a new Ship by default in front of the Camera. Usage x y z.", UsageLevel.designer)
+            : base("createShip", "Creates a new Ship by default in front of the Camera. Usage x y z.", UsageLevel.DEV)
         {
 
         }

@@ -90,7 +90,7 @@ namespace MinimizeEngineDemo.Screens
         {
             // The check is made in Draw, so at least one frame with only the loading screen, and
             // its message, is drawn before loading.
-            if (ScreenState == ScreenState.TransitionOn &&
+            if (ScreenState == ScreenState.Active &&
                 MEScreenManager.GetScreens().Length == 1)
             {
                 mOtherScreensAreGone = true;

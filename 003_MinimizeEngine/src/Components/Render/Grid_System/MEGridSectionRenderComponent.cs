@@ -153,7 +153,7 @@ namespace MinimizeEngine.Components.Render.Grid_System
         {
             // Created once per section and assigned to the device in Draw, because XNA 3.1 needs a
             // vertex declaration set before user primitives are drawn.
-            mVertexDeclaration = new VertexDeclaration(DeviceManager.GraphicsDevice, VertexPositionNormalTexture.VertexElements);
+            mVertexDeclaration = new VertexDeclaration(MinimizeEngine.DeviceManager.GraphicsDevice, VertexPositionNormalTexture.VertexElements);
 
             mTextureName = textureName;
 
@@ -245,10 +245,10 @@ namespace MinimizeEngine.Components.Render.Grid_System
         /// </summary>
         public override void Draw()
         {
-            DeviceManager.GraphicsDevice.VertexDeclaration = mVertexDeclaration;
-            DeviceManager.GraphicsDevice.RenderState.DepthBufferEnable = true;
-            DeviceManager.GraphicsDevice.RenderState.AlphaBlendEnable = true;
-            DeviceManager.GraphicsDevice.RenderState.AlphaTestEnable = true;
+            MinimizeEngine.DeviceManager.GraphicsDevice.VertexDeclaration = mVertexDeclaration;
+            MinimizeEngine.DeviceManager.GraphicsDevice.RenderState.DepthBufferEnable = true;
+            MinimizeEngine.DeviceManager.GraphicsDevice.RenderState.AlphaBlendEnable = true;
+            MinimizeEngine.DeviceManager.GraphicsDevice.RenderState.AlphaTestEnable = true;
 
             // Get the world, view and projection matrixes from the screen
             mBasicEffect.World = mWorldTransformMatrix;
@@ -261,14 +261,14 @@ namespace MinimizeEngine.Components.Render.Grid_System
                 pass.Begin();
                 // Draws 4 vertices as 2 triangles from the 6 indices; these counts must change
                 // together with the arrays.
-                DeviceManager.GraphicsDevice.DrawUserIndexedPrimitives<VertexPositionNormalTexture>(PrimitiveType.TriangleList, mVertices, 0, 4, mIndices, 0, 2);
+                MinimizeEngine.DeviceManager.GraphicsDevice.DrawUserIndexedPrimitives<VertexPositionNormalTexture>(PrimitiveType.TriangleList, mVertices, 0, 4, mIndices, 0, 2);
                 pass.End();
             }
             mBasicEffect.End();
 
             if (Parent.DrawBoundingBox)
             {
-                BoundingBoxRenderer.Render(Parent.BoundingBox, DeviceManager.GraphicsDevice, MECameraManager.mActiveCamera.Parent.View,
+                BoundingBoxRenderer.Render(Parent.BoundingBox, MinimizeEngine.DeviceManager.GraphicsDevice, MECameraManager.mActiveCamera.Parent.View,
                         MECameraManager.mActiveCamera.Parent.Projection, Color.Magenta);
             }
         }
