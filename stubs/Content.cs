@@ -140,7 +140,7 @@ namespace Microsoft.Xna.Framework.Content
                 case "Texture2DReader": return ReadTexture();
                 case "SpriteFontReader": return ReadSpriteFont();
                 case "ModelReader": return ReadModel();
-                case "SongReader": return new Song(ReadString(), TimeSpan.FromMilliseconds(ReadInt32()));
+                case "SongReader": return new Song(ReadString(), TimeSpan.FromMilliseconds((int)ReadObject()));
                 default: throw new ContentLoadException(mAssetName + ": no reader for " + reader);
             }
         }

@@ -197,11 +197,14 @@ namespace Microsoft.Xna.Framework
             DrawFrame(TargetElapsedTime);
         }
 
+        /// <summary>Closes the game window, which ends Run; a game without a window just exits.</summary>
         public void Exit()
         {
             mExiting = true;
             if (Window.Form != null)
                 Window.Form.Close();
+            else
+                OnExiting(this, EventArgs.Empty);
         }
 
         public void ResetElapsedTime() { mAccumulated = TimeSpan.Zero; mLastRealTime = mClock.Elapsed; }

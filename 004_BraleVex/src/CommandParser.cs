@@ -36,6 +36,7 @@ namespace BraleVex
 				return true;
 			}
 
+			m_sTemp = "";
 			m_bIsEscaped = false;
 			m_bIsQuoted = false;
 			m_bNameDone = false;
