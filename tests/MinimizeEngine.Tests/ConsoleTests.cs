@@ -29,51 +29,15 @@ namespace MinimizeEngine.Tests
 
         protected override void OnExiting(object sender, EventArgs args) { Exited = true; }
 
-        /// <summary>Holds the keys for a frame, then lets go long enough for the console to take the next press.</summary>
-        public void Press(params Keys[] keys)
-        {
-            Keyboard.SetState(new KeyboardState(keys));
-            RunOneFrame();
-            Keyboard.SetState(new KeyboardState());
-            for (int i = 0; i < 8; i++)
-                RunOneFrame();
-        }
+        public void Press(params Keys[] keys) { Typist.Press(this, keys); }
+        public void Open() { Typist.Open(this, Console); }
+        public void Type(string text) { Typist.Type(this, text); }
+        public void Run(string line) { Typist.Run(this, Console, line); }
 
-        public void Open()
-        {
-            if (!Console.DrawConsole)
-                Press(Keys.OemTilde);
-        }
-
-        public void Type(string text)
-        {
-            foreach (char c in text)
-            {
-                if (char.IsUpper(c)) Press(Keys.LeftShift, Keys.A + (c - 'A'));
-                else if (char.IsLower(c)) Press(Keys.A + (c - 'a'));
-                else if (char.IsDigit(c)) Press(Keys.D0 + (c - '0'));
-                else if (c == '"') Press(Keys.LeftShift, Keys.D2);
-                else if (c == '.') Press(Keys.OemPeriod);
-                else if (c == '-') Press(Keys.OemMinus);
-                else Press(Keys.Space);
-            }
-        }
-
-        public void Run(string line)
-        {
-            Open();
-            Type(line);
-            Press(Keys.Enter);
-        }
-
-        public List<string> Lines { get { return (List<string>)Field("m_lConsoleText"); } }
-        public string Input { get { return (string)Field("m_sCommandText"); } }
-        public int Cursor { get { return (int)Field("m_iCursorPos"); } }
-        public int ScrollLine { get { return (int)Field("m_iCurrentLine"); } }
-        public object Field(string name)
-        {
-            return typeof(BraleVex.Console).GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(Console);
-        }
+        public List<string> Lines { get { return Typist.Lines(Console); } }
+        public string Input { get { return (string)Typist.Field(Console, "m_sCommandText"); } }
+        public int Cursor { get { return (int)Typist.Field(Console, "m_iCursorPos"); } }
+        public int ScrollLine { get { return (int)Typist.Field(Console, "m_iCurrentLine"); } }
     }
 
     class Command_Secret : Command

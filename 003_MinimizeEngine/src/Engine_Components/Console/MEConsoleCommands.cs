@@ -128,9 +128,6 @@ namespace MinimizeEngine.Engine_Components.Console
                     (MECameraManager.mActiveCamera.Parent.Rotation.Forward * 5),
                     Matrix.Identity);
                 MERenderComponent renderComponent = new MERenderComponent(temp, PrimitiveShape.Cube);
-                // The entity only becomes part of the scene once it is attached to the root
-                // entity.
-                MESceneGraphManager.RootEntity.AddChildEntity(temp);
                 return true;
             }
             else if (args.Count == 3)
@@ -146,7 +143,6 @@ namespace MinimizeEngine.Engine_Components.Console
                                     position,
                                     Matrix.Identity);
                 MERenderComponent renderComponent = new MERenderComponent(temp, PrimitiveShape.Cube);
-                MESceneGraphManager.RootEntity.AddChildEntity(temp);
                 return true;
             }
             else
@@ -176,7 +172,6 @@ namespace MinimizeEngine.Engine_Components.Console
                     (MECameraManager.mActiveCamera.Parent.Rotation.Forward * 5),
                     Matrix.Identity);
                 MERenderComponent renderComponent = new MERenderComponent(temp, PrimitiveShape.Sphere);
-                MESceneGraphManager.RootEntity.AddChildEntity(temp);
                 return true;
             }
             else if (args.Count == 3)
@@ -190,7 +185,6 @@ namespace MinimizeEngine.Engine_Components.Console
                                     position,
                                     Matrix.Identity);
                 MERenderComponent renderComponent = new MERenderComponent(temp, PrimitiveShape.Sphere);
-                MESceneGraphManager.RootEntity.AddChildEntity(temp);
                 return true;
             }
             else
@@ -221,7 +215,6 @@ namespace MinimizeEngine.Engine_Components.Console
                     (MECameraManager.mActiveCamera.Parent.Rotation.Forward * 5),
                     Matrix.Identity);
                 MERenderComponent renderComponent = new MERenderComponent(temp, "Content/Models/Ship");
-                MESceneGraphManager.RootEntity.AddChildEntity(temp);
                 return true;
             }
             else if (args.Count == 3)
@@ -235,7 +228,6 @@ namespace MinimizeEngine.Engine_Components.Console
                                     position,
                                     Matrix.Identity);
                 MERenderComponent renderComponent = new MERenderComponent(temp, "Content/Models/Ship");
-                MESceneGraphManager.RootEntity.AddChildEntity(temp);
                 return true;
             }
             else
