@@ -281,7 +281,8 @@ namespace Microsoft.Xna.Framework
                     item.Draw(gameTime);
         }
 
-        protected virtual void OnExiting(object sender, EventArgs args) { }
+        public event EventHandler Exiting;
+        protected virtual void OnExiting(object sender, EventArgs args) { if (Exiting != null) Exiting(sender, args); }
 
         public void Dispose() { Dispose(true); }
         protected virtual void Dispose(bool disposing) { }

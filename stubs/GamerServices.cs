@@ -37,11 +37,12 @@ namespace Microsoft.Xna.Framework.GamerServices
 
         public static StorageDevice EndShowStorageDeviceSelector(IAsyncResult result) { return new StorageDevice(); }
 
-        /// <summary>Signs in one local gamer at once, named after the user and this process.</summary>
+        /// <summary>Signs in one local gamer at once, named after the user and this process (and its AppDomain, past the first).</summary>
         public static void ShowSignIn(int paneCount, bool onlineOnly)
         {
+            string domain = AppDomain.CurrentDomain.IsDefaultAppDomain() ? "" : "-" + AppDomain.CurrentDomain.Id;
             if (Gamer.SignedInGamers.Count == 0)
-                Gamer.SignIn(new SignedInGamer { Gamertag = Environment.UserName + "-" + Process.GetCurrentProcess().Id, PlayerIndex = PlayerIndex.One });
+                Gamer.SignIn(new SignedInGamer { Gamertag = Environment.UserName + "-" + Process.GetCurrentProcess().Id + domain, PlayerIndex = PlayerIndex.One });
         }
     }
 }

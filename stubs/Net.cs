@@ -165,7 +165,7 @@ namespace Microsoft.Xna.Framework.Net
                     int port;
                     if (!int.TryParse(Path.GetFileNameWithoutExtension(file.Name), out port))
                         continue;
-                    try { new TcpClient().Connect(IPAddress.Loopback, port); }
+                    try { using (TcpClient probe = new TcpClient()) probe.Connect(IPAddress.Loopback, port); }
                     catch (SocketException) { file.Delete(); continue; }
                     found.Add(new AvailableNetworkSession { Port = port, HostGamertag = File.ReadAllText(file.FullName) });
                 }

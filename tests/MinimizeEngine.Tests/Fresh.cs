@@ -19,9 +19,12 @@ namespace MinimizeEngine.Tests
             }
         }
 
-        public static void Run(Action test)
+        /// <summary>Runs the static test method in a new AppDomain, handing it the named AppDomain data.</summary>
+        public static void Run(Action test, params string[] shared)
         {
             AppDomain domain = AppDomain.CreateDomain("test", null, AppDomain.CurrentDomain.SetupInformation);
+            foreach (string name in shared)
+                domain.SetData(name, AppDomain.CurrentDomain.GetData(name));
             try
             {
                 Runner runner = (Runner)domain.CreateInstanceAndUnwrap(typeof(Runner).Assembly.FullName, typeof(Runner).FullName);
