@@ -112,9 +112,9 @@ namespace Microsoft.Xna.Framework
         protected override bool IsInputKey(WinForms.Keys keyData) { return true; }
         protected override void OnKeyDown(WinForms.KeyEventArgs e) { Keyboard.SetKey(ToXna(e.KeyCode), true); e.Handled = true; }
         protected override void OnKeyUp(WinForms.KeyEventArgs e) { Keyboard.SetKey(ToXna(e.KeyCode), false); e.Handled = true; }
-        protected override void OnDeactivate(EventArgs e) { Keyboard.SetState(new KeyboardState()); base.OnDeactivate(e); }
+        protected override void OnLostFocus(EventArgs e) { Keyboard.SetState(new KeyboardState()); base.OnLostFocus(e); }
         protected override void OnMouseMove(WinForms.MouseEventArgs e) { SetMouse(e.X, e.Y); }
-        protected override void OnMouseDown(WinForms.MouseEventArgs e) { SetMouse(e.X, e.Y); }
+        protected override void OnMouseDown(WinForms.MouseEventArgs e) { Focus(); SetMouse(e.X, e.Y); }
         protected override void OnMouseUp(WinForms.MouseEventArgs e) { SetMouse(e.X, e.Y); }
         protected override void OnMouseWheel(WinForms.MouseEventArgs e) { mWheel += e.Delta; SetMouse(e.X, e.Y); }
         protected override void OnPaint(WinForms.PaintEventArgs e) { mGame.GraphicsDevice.Present(e.Graphics); }

@@ -1,6 +1,6 @@
 // Stand-in for XNA 3.1's Microsoft.Xna.Framework.GamerServices and .Storage: the Guide's
 // storage-device selector gives a device whose containers are real folders on disk
-// (under the user's Documents/SavedGames), and sign-in signs in one local gamer at once (no sign-in
+// (SavedGames in the user's documents folder), and sign-in signs in one local gamer at once (no sign-in
 // service: the gamertag is the user's name and the process id).
 using System;
 using System.Collections.Generic;
@@ -53,7 +53,7 @@ namespace Microsoft.Xna.Framework.Storage
     {
         internal StorageDevice() { }
 
-        /// <summary>Opens (creating it if needed) the folder Documents/SavedGames/&lt;program&gt;/&lt;titleName&gt;.</summary>
+        /// <summary>Opens (creating it if needed) the folder         /// <summary>Opens (creating it if needed) the folder Documents/SavedGames/&lt;program&gt;/&lt;titleName&gt;.</summary>lt;documents        /// <summary>Opens (creating it if needed) the folder Documents/SavedGames/&lt;program&gt;/&lt;titleName&gt;.</summary>gt;/SavedGames/        /// <summary>Opens (creating it if needed) the folder Documents/SavedGames/&lt;program&gt;/&lt;titleName&gt;.</summary>lt;program        /// <summary>Opens (creating it if needed) the folder Documents/SavedGames/&lt;program&gt;/&lt;titleName&gt;.</summary>gt;/        /// <summary>Opens (creating it if needed) the folder Documents/SavedGames/&lt;program&gt;/&lt;titleName&gt;.</summary>lt;titleName        /// <summary>Opens (creating it if needed) the folder Documents/SavedGames/&lt;program&gt;/&lt;titleName&gt;.</summary>gt;.</summary>
         public StorageContainer OpenContainer(string titleName)
         {
             string program = Path.GetFileNameWithoutExtension(AppDomain.CurrentDomain.FriendlyName);

@@ -1,6 +1,10 @@
 using System;
 using System.Reflection;
 
+// The games share the working folder's Debug.log, the saved-games folder and the session
+// announcements, so tests run one at a time.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 namespace MinimizeEngine.Tests
 {
     /// <summary>
