@@ -53,7 +53,7 @@ namespace Microsoft.Xna.Framework.Storage
     {
         internal StorageDevice() { }
 
-        /// <summary>Opens (creating it if needed) the folder         /// <summary>Opens (creating it if needed) the folder Documents/SavedGames/&lt;program&gt;/&lt;titleName&gt;.</summary>lt;documents        /// <summary>Opens (creating it if needed) the folder Documents/SavedGames/&lt;program&gt;/&lt;titleName&gt;.</summary>gt;/SavedGames/        /// <summary>Opens (creating it if needed) the folder Documents/SavedGames/&lt;program&gt;/&lt;titleName&gt;.</summary>lt;program        /// <summary>Opens (creating it if needed) the folder Documents/SavedGames/&lt;program&gt;/&lt;titleName&gt;.</summary>gt;/        /// <summary>Opens (creating it if needed) the folder Documents/SavedGames/&lt;program&gt;/&lt;titleName&gt;.</summary>lt;titleName        /// <summary>Opens (creating it if needed) the folder Documents/SavedGames/&lt;program&gt;/&lt;titleName&gt;.</summary>gt;.</summary>
+        /// <summary>Opens (creating it if needed) the folder &lt;documents&gt;/SavedGames/&lt;program&gt;/&lt;titleName&gt;.</summary>
         public StorageContainer OpenContainer(string titleName)
         {
             string program = Path.GetFileNameWithoutExtension(AppDomain.CurrentDomain.FriendlyName);
