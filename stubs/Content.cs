@@ -17,13 +17,11 @@ namespace Microsoft.Xna.Framework.Content
         public ContentLoadException(string message) : base(message) { }
     }
 
-    public class ContentManager : IDisposable
+    /// <summary>Loads assets by name from .xnb files below the program's folder.</summary>
+    public class ContentManager
     {
         private readonly Dictionary<string, object> mLoaded = new Dictionary<string, object>();
-        public ContentManager(IServiceProvider serviceProvider) : this(serviceProvider, "") { }
-        public ContentManager(IServiceProvider serviceProvider, string rootDirectory) { ServiceProvider = serviceProvider; RootDirectory = rootDirectory; }
-        public IServiceProvider ServiceProvider { get; private set; }
-        public string RootDirectory { get; set; }
+        public ContentManager(IServiceProvider serviceProvider) { }
 
         /// <summary>Loads an asset once; later loads of the same name give the same object.</summary>
         public virtual T Load<T>(string assetName)
@@ -42,14 +40,11 @@ namespace Microsoft.Xna.Framework.Content
 
         protected virtual Stream OpenStream(string assetName)
         {
-            string path = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, RootDirectory, assetName.Replace('\\', '/') + ".xnb");
+            string path = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, assetName.Replace('\\', '/') + ".xnb");
             if (!File.Exists(path))
                 throw new ContentLoadException("File not found: " + path);
             return File.OpenRead(path);
         }
-
-        public virtual void Unload() { mLoaded.Clear(); }
-        public void Dispose() { Unload(); }
     }
 
     public class ResourceContentManager : ContentManager
@@ -140,7 +135,12 @@ namespace Microsoft.Xna.Framework.Content
                 case "Texture2DReader": return ReadTexture();
                 case "SpriteFontReader": return ReadSpriteFont();
                 case "ModelReader": return ReadModel();
-                case "SongReader": return new Song(ReadString(), TimeSpan.FromMilliseconds((int)ReadObject()));
+                case "SongReader":
+                    {
+                        ReadString();
+                        ReadObject();
+                        return new Song();
+                    }
                 default: throw new ContentLoadException(mAssetName + ": no reader for " + reader);
             }
         }
@@ -231,7 +231,10 @@ namespace Microsoft.Xna.Framework.Content
         {
             List<ModelBone> bones = new List<ModelBone>();
             for (int i = (int)ReadUInt32(); i > 0; i--)
-                bones.Add(new ModelBone { Index = bones.Count, Name = (string)ReadObject(), Transform = ReadMatrix() });
+            {
+                ReadObject();
+                bones.Add(new ModelBone { Index = bones.Count, Transform = ReadMatrix() });
+            }
             foreach (ModelBone bone in bones)
             {
                 bone.Parent = ReadBone(bones);
@@ -242,8 +245,9 @@ namespace Microsoft.Xna.Framework.Content
             Dictionary<int, Effect> effects = new Dictionary<int, Effect>();
             for (int i = (int)ReadUInt32(); i > 0; i--)
             {
-                ModelMesh mesh = new ModelMesh { Name = (string)ReadObject(), ParentBone = ReadBone(bones), BoundingSphere = new BoundingSphere(ReadVector3(), ReadSingle()) };
-                mesh.Tag = ReadObject();
+                ReadObject();
+                ModelMesh mesh = new ModelMesh { ParentBone = ReadBone(bones), BoundingSphere = new BoundingSphere(ReadVector3(), ReadSingle()) };
+                ReadObject();
                 for (int parts = (int)ReadUInt32(); parts > 0; parts--)
                 {
                     ReadBytes(16);
@@ -258,9 +262,8 @@ namespace Microsoft.Xna.Framework.Content
                 }
                 meshes.Add(mesh);
             }
-            Model model = new Model(bones, meshes) { Root = ReadBone(bones) };
-            model.Tag = ReadObject();
-            return model;
+            ReadBone(bones);
+            return new Model(bones, meshes) { Tag = ReadObject() };
         }
     }
 }

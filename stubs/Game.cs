@@ -7,7 +7,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Diagnostics;
 using System.Linq;
-using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using WinForms = System.Windows.Forms;
@@ -94,7 +93,6 @@ namespace Microsoft.Xna.Framework
                 return new Rectangle(origin.X, origin.Y, Form.ClientSize.Width, Form.ClientSize.Height);
             }
         }
-        public IntPtr Handle { get { return Form == null ? IntPtr.Zero : Form.Handle; } }
     }
 
     /// <summary>The game form: paints the back buffer and turns its key and mouse events into XNA input states.</summary>
@@ -137,7 +135,7 @@ namespace Microsoft.Xna.Framework
         }
     }
 
-    public class Game : IDisposable
+    public class Game
     {
         private readonly List<IGameComponent> mNotInitialised = new List<IGameComponent>();
         private readonly Stopwatch mClock = new Stopwatch();
@@ -151,17 +149,13 @@ namespace Microsoft.Xna.Framework
             Components = new GameComponentCollection();
             Components.ComponentAdded += c => { if (mInitialised) c.Initialize(); else mNotInitialised.Add(c); };
             Window = new GameWindow();
-            Content = new ContentManager(Services);
             TargetElapsedTime = TimeSpan.FromTicks(166667);
-            IsFixedTimeStep = true;
         }
 
         public GameServiceContainer Services { get; private set; }
         public GameComponentCollection Components { get; private set; }
         public GameWindow Window { get; private set; }
-        public ContentManager Content { get; set; }
         public TimeSpan TargetElapsedTime { get; set; }
-        public bool IsFixedTimeStep { get; set; }
         public bool IsMouseVisible { get; set; }
         /// <summary>True while the game window has the focus; a game without a window (under test) counts as active.</summary>
         public bool IsActive { get { return Window.Form == null || Window.Form.ContainsFocus; } }
@@ -284,7 +278,5 @@ namespace Microsoft.Xna.Framework
         public event EventHandler Exiting;
         protected virtual void OnExiting(object sender, EventArgs args) { if (Exiting != null) Exiting(sender, args); }
 
-        public void Dispose() { Dispose(true); }
-        protected virtual void Dispose(bool disposing) { }
     }
 }

@@ -374,7 +374,6 @@ namespace Microsoft.Xna.Framework.Graphics
     public class ModelBone
     {
         public int Index { get; internal set; }
-        public string Name { get; internal set; }
         public Matrix Transform { get; set; }
         public ModelBone Parent { get; internal set; }
     }
@@ -382,10 +381,8 @@ namespace Microsoft.Xna.Framework.Graphics
     public class ModelMesh
     {
         internal ModelMesh() { Effects = new List<Effect>(); }
-        public string Name { get; internal set; }
         public ModelBone ParentBone { get; internal set; }
         public BoundingSphere BoundingSphere { get; internal set; }
-        public object Tag { get; set; }
         public List<Effect> Effects { get; private set; }
         public void Draw() { }
     }
@@ -396,7 +393,6 @@ namespace Microsoft.Xna.Framework.Graphics
         internal Model(List<ModelBone> bones, List<ModelMesh> meshes) { Bones = bones.AsReadOnly(); Meshes = meshes.AsReadOnly(); }
         public ReadOnlyCollection<ModelBone> Bones { get; private set; }
         public ReadOnlyCollection<ModelMesh> Meshes { get; private set; }
-        public ModelBone Root { get; internal set; }
         public object Tag { get; set; }
 
         public void CopyAbsoluteBoneTransformsTo(Matrix[] destination)

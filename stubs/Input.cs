@@ -43,7 +43,6 @@ namespace Microsoft.Xna.Framework.Input
     {
         private static readonly List<Keys> sDown = new List<Keys>();
         public static KeyboardState GetState() { lock (sDown) return new KeyboardState(sDown.ToArray()); }
-        public static KeyboardState GetState(PlayerIndex playerIndex) { return GetState(); }
         /// <summary>Sets the keys that are held down (the game window does this from its key events).</summary>
         public static void SetState(KeyboardState state) { lock (sDown) { sDown.Clear(); sDown.AddRange(state.GetPressedKeys()); } }
         internal static void SetKey(Keys key, bool down)
@@ -57,17 +56,13 @@ namespace Microsoft.Xna.Framework.Input
         public MouseState(int x, int y, int scrollWheel, ButtonState leftButton, ButtonState middleButton, ButtonState rightButton,
                           ButtonState xButton1, ButtonState xButton2) : this()
         {
-            X = x; Y = y; ScrollWheelValue = scrollWheel; LeftButton = leftButton; MiddleButton = middleButton; RightButton = rightButton;
-            XButton1 = xButton1; XButton2 = xButton2;
+            X = x; Y = y; ScrollWheelValue = scrollWheel; LeftButton = leftButton; RightButton = rightButton;
         }
         public int X { get; private set; }
         public int Y { get; private set; }
         public int ScrollWheelValue { get; private set; }
         public ButtonState LeftButton { get; private set; }
-        public ButtonState MiddleButton { get; private set; }
         public ButtonState RightButton { get; private set; }
-        public ButtonState XButton1 { get; private set; }
-        public ButtonState XButton2 { get; private set; }
     }
 
     public static class Mouse
@@ -80,7 +75,6 @@ namespace Microsoft.Xna.Framework.Input
 
     public struct GamePadState
     {
-        public bool IsConnected { get { return false; } }
         public bool IsButtonDown(Buttons button) { return false; }
         public bool IsButtonUp(Buttons button) { return true; }
     }

@@ -8,9 +8,7 @@ namespace Microsoft.Xna.Framework.Media
 
     public class Song
     {
-        internal Song(string name, TimeSpan duration) { Name = name; Duration = duration; }
-        public string Name { get; private set; }
-        public TimeSpan Duration { get; private set; }
+        internal Song() { }
     }
 
     public static class MediaPlayer

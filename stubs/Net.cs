@@ -63,7 +63,6 @@ namespace Microsoft.Xna.Framework.Net
     public class AvailableNetworkSession
     {
         internal int Port;
-        public string HostGamertag { get; internal set; }
     }
 
     public class AvailableNetworkSessionCollection : ReadOnlyCollection<AvailableNetworkSession>
@@ -167,7 +166,7 @@ namespace Microsoft.Xna.Framework.Net
                         continue;
                     try { using (TcpClient probe = new TcpClient()) probe.Connect(IPAddress.Loopback, port); }
                     catch (SocketException) { file.Delete(); continue; }
-                    found.Add(new AvailableNetworkSession { Port = port, HostGamertag = File.ReadAllText(file.FullName) });
+                    found.Add(new AvailableNetworkSession { Port = port });
                 }
             return new AvailableNetworkSessionCollection(found);
         }
