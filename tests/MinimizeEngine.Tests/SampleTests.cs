@@ -62,7 +62,7 @@ namespace MinimizeEngine.Tests
         }
 
         [Fact]
-        public void Sample5LoadsTheSceneGraphAndMovesTheCamera() { Fresh.Run(Sample5Body); }
+        public void Sample5LoadsTheSceneGraphAndMovesAndTurnsTheCamera() { Fresh.Run(Sample5Body); }
         static void Sample5Body()
         {
             Sample sample = new Sample("Sample 5 - Scene Graph", "MinimizeEngineDemo.Sample5, Sample5");
@@ -85,6 +85,13 @@ namespace MinimizeEngine.Tests
             start = camera.Position;
             sample.Press(Keys.W);
             Assert.True((camera.Position - start).Length() > slow * 3);
+            Vector3 forward = camera.Rotation.Forward;
+            foreach (int x in new[] { 100, 160 })
+            {
+                Mouse.SetState(new MouseState(x, 100, 0, ButtonState.Released, ButtonState.Released, ButtonState.Pressed, ButtonState.Released, ButtonState.Released));
+                sample.Game.RunOneFrame();
+            }
+            Assert.NotEqual(forward, camera.Rotation.Forward);
             sample.Press(Keys.Escape);
             Assert.True(sample.Exited);
             Engine.Form.Close();
