@@ -19,7 +19,6 @@ namespace Microsoft.Xna.Framework
 
     public class GameTime
     {
-        public GameTime() { }
         public GameTime(TimeSpan totalRealTime, TimeSpan elapsedRealTime, TimeSpan totalGameTime, TimeSpan elapsedGameTime)
         {
             TotalRealTime = totalRealTime; ElapsedRealTime = elapsedRealTime; TotalGameTime = totalGameTime; ElapsedGameTime = elapsedGameTime;

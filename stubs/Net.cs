@@ -129,7 +129,6 @@ namespace Microsoft.Xna.Framework.Net
 
         public ReadOnlyCollection<NetworkGamer> AllGamers { get { return mAllGamers.AsReadOnly(); } }
         public ReadOnlyCollection<LocalNetworkGamer> LocalGamers { get { return mLocalGamers.AsReadOnly(); } }
-        public bool IsHost { get { return mListener != null; } }
 
         private NetworkSession(bool isHost)
         {
