@@ -99,6 +99,9 @@ namespace Microsoft.Xna.Framework
     {
         private readonly Game mGame;
         private int mWheel;
+        // Keys and buttons that went down since the last Update stay down for it, so a tap shorter than a frame is seen.
+        private readonly HashSet<Keys> mNewKeys = new HashSet<Keys>(), mLetGoKeys = new HashSet<Keys>();
+        private WinForms.MouseButtons mNewButtons;
         public GameForm(Game game)
         {
             mGame = game;
@@ -107,17 +110,45 @@ namespace Microsoft.Xna.Framework
         }
         protected override bool ProcessDialogKey(WinForms.Keys keyData) { return false; }
         protected override bool IsInputKey(WinForms.Keys keyData) { return true; }
-        protected override void OnKeyDown(WinForms.KeyEventArgs e) { Keyboard.SetKey(ToXna(e.KeyCode), true); e.Handled = true; }
-        protected override void OnKeyUp(WinForms.KeyEventArgs e) { Keyboard.SetKey(ToXna(e.KeyCode), false); e.Handled = true; }
-        protected override void OnLostFocus(EventArgs e) { Keyboard.SetState(new KeyboardState()); base.OnLostFocus(e); }
+        protected override void OnKeyDown(WinForms.KeyEventArgs e)
+        {
+            Keys key = ToXna(e.KeyCode);
+            Keyboard.SetKey(key, true);
+            mNewKeys.Add(key);
+            mLetGoKeys.Remove(key);
+            e.Handled = true;
+        }
+        protected override void OnKeyUp(WinForms.KeyEventArgs e)
+        {
+            Keys key = ToXna(e.KeyCode);
+            if (mNewKeys.Contains(key))
+                mLetGoKeys.Add(key);
+            else
+                Keyboard.SetKey(key, false);
+            e.Handled = true;
+        }
+        protected override void OnLostFocus(EventArgs e) { mNewKeys.Clear(); mLetGoKeys.Clear(); Keyboard.SetState(new KeyboardState()); base.OnLostFocus(e); }
         protected override void OnMouseMove(WinForms.MouseEventArgs e) { SetMouse(e.X, e.Y); }
-        protected override void OnMouseDown(WinForms.MouseEventArgs e) { Focus(); SetMouse(e.X, e.Y); }
+        protected override void OnMouseDown(WinForms.MouseEventArgs e) { Focus(); mNewButtons |= e.Button; SetMouse(e.X, e.Y); }
         protected override void OnMouseUp(WinForms.MouseEventArgs e) { SetMouse(e.X, e.Y); }
         protected override void OnMouseWheel(WinForms.MouseEventArgs e) { mWheel += e.Delta; SetMouse(e.X, e.Y); }
         protected override void OnPaint(WinForms.PaintEventArgs e) { mGame.GraphicsDevice.Present(e.Graphics); }
+        /// <summary>After an Update: lets go of the keys and buttons that were held only for it.</summary>
+        internal void Updated()
+        {
+            foreach (Keys key in mLetGoKeys)
+                Keyboard.SetKey(key, false);
+            mLetGoKeys.Clear();
+            mNewKeys.Clear();
+            if (mNewButtons == WinForms.MouseButtons.None)
+                return;
+            mNewButtons = WinForms.MouseButtons.None;
+            MouseState mouse = Mouse.GetState();
+            SetMouse(mouse.X, mouse.Y);
+        }
         private void SetMouse(int x, int y)
         {
-            WinForms.MouseButtons b = WinForms.Control.MouseButtons;
+            WinForms.MouseButtons b = WinForms.Control.MouseButtons | mNewButtons;
             Func<WinForms.MouseButtons, ButtonState> state = m => (b & m) != 0 ? ButtonState.Pressed : ButtonState.Released;
             Mouse.SetState(new MouseState(x, y, mWheel, state(WinForms.MouseButtons.Left), state(WinForms.MouseButtons.Middle),
                 state(WinForms.MouseButtons.Right), state(WinForms.MouseButtons.XButton1), state(WinForms.MouseButtons.XButton2)));
@@ -140,7 +171,7 @@ namespace Microsoft.Xna.Framework
         private readonly Stopwatch mClock = new Stopwatch();
         private TimeSpan mTotalGameTime, mLastRealTime, mAccumulated;
         private bool mInitialised, mExiting;
-        private WinForms.Timer mTimer;
+        private volatile bool mTickQueued;
 
         public Game()
         {
@@ -174,12 +205,23 @@ namespace Microsoft.Xna.Framework
             Window.Form.FormClosed += (s, e) => { mExiting = true; OnExiting(this, EventArgs.Empty); };
             Window.Form.Show();
             StartUp();
-            mTimer = new WinForms.Timer { Interval = 5 };
-            mTimer.Tick += (s, e) => Tick();
-            mTimer.Start();
+            // A Windows Forms timer ticks only every 15 ms or so under Mono, so ticks would often run two
+            // Updates with the same input: a thread asks the form's message loop for a tick each millisecond.
+            new System.Threading.Thread(() =>
+            {
+                while (!mExiting)
+                {
+                    if (!mTickQueued)
+                    {
+                        mTickQueued = true;
+                        try { Window.Form.BeginInvoke((Action)(() => { mTickQueued = false; Tick(); })); }
+                        catch (InvalidOperationException) { return; }
+                    }
+                    System.Threading.Thread.Sleep(1);
+                }
+            }) { IsBackground = true }.Start();
             if (!mExiting)
                 WinForms.Application.Run(Window.Form);
-            mTimer.Stop();
         }
 
         /// <summary>Runs one fixed step: Update, then Draw (starting the game first if needed).</summary>
@@ -234,6 +276,8 @@ namespace Microsoft.Xna.Framework
         {
             mTotalGameTime += TargetElapsedTime;
             Update(new GameTime(mClock.Elapsed, elapsedReal, mTotalGameTime, TargetElapsedTime));
+            if (Window.Form != null)
+                Window.Form.Updated();
         }
 
         private void DrawFrame(TimeSpan elapsedReal)

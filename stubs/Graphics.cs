@@ -237,6 +237,7 @@ namespace Microsoft.Xna.Framework.Graphics
     {
         private readonly byte[] mPixels;
         private Drawing.Bitmap mBitmap;
+        private readonly Dictionary<Color, Drawing.Bitmap> mTinted = new Dictionary<Color, Drawing.Bitmap>();
         internal Texture2D(int width, int height, byte[] rgba) { Width = width; Height = height; mPixels = rgba; }
         public int Width { get; private set; }
         public int Height { get; private set; }
@@ -263,6 +264,34 @@ namespace Microsoft.Xna.Framework.Graphics
                 mBitmap.UnlockBits(data);
                 return mBitmap;
             }
+        }
+
+        /// <summary>
+        /// The bitmap with each channel multiplied by the colour's, made once per colour: a plain draw of
+        /// it costs a fraction of a draw through a colour matrix. Fades ask for many colours, so the
+        /// copies are dropped when too many pile up.
+        /// </summary>
+        internal Drawing.Bitmap Tinted(Color color)
+        {
+            Drawing.Bitmap tinted;
+            if (mTinted.TryGetValue(color, out tinted))
+                return tinted;
+            if (mTinted.Count >= 32)
+            {
+                foreach (Drawing.Bitmap old in mTinted.Values)
+                    old.Dispose();
+                mTinted.Clear();
+            }
+            tinted = new Drawing.Bitmap(Width, Height, PixelFormat.Format32bppArgb);
+            ColorMatrix tint = new ColorMatrix { Matrix00 = color.R / 255f, Matrix11 = color.G / 255f, Matrix22 = color.B / 255f, Matrix33 = color.A / 255f };
+            using (ImageAttributes attributes = new ImageAttributes())
+            using (Drawing.Graphics g = Drawing.Graphics.FromImage(tinted))
+            {
+                attributes.SetColorMatrix(tint);
+                g.DrawImage(Bitmap, new Drawing.Rectangle(0, 0, Width, Height), 0, 0, Width, Height, Drawing.GraphicsUnit.Pixel, attributes);
+            }
+            mTinted[color] = tinted;
+            return tinted;
         }
     }
 
@@ -361,13 +390,7 @@ namespace Microsoft.Xna.Framework.Graphics
         {
             if (source.Width == 0 || source.Height == 0 || color.A == 0)
                 return;
-            ColorMatrix tint = new ColorMatrix { Matrix00 = color.R / 255f, Matrix11 = color.G / 255f, Matrix22 = color.B / 255f, Matrix33 = color.A / 255f };
-            using (ImageAttributes attributes = new ImageAttributes())
-            {
-                attributes.SetColorMatrix(tint);
-                Drawing.PointF[] corners = { destination.Location, new Drawing.PointF(destination.Right, destination.Top), new Drawing.PointF(destination.Left, destination.Bottom) };
-                mTarget.DrawImage(texture.Bitmap, corners, source, Drawing.GraphicsUnit.Pixel, attributes);
-            }
+            mTarget.DrawImage(texture.Tinted(color), destination, source, Drawing.GraphicsUnit.Pixel);
         }
     }
 

@@ -33,7 +33,8 @@ namespace Microsoft.Xna.Framework.Input
     public struct KeyboardState
     {
         private readonly Keys[] mPressed;
-        public KeyboardState(params Keys[] keys) { mPressed = keys == null ? new Keys[0] : keys.Distinct().ToArray(); }
+        public KeyboardState(params Keys[] keys) { mPressed = keys == null ? new Keys[0] : keys.Distinct().OrderBy(k => k).ToArray(); }
+        /// <summary>The held keys in ascending key value, as XNA gives them.</summary>
         public Keys[] GetPressedKeys() { return mPressed == null ? new Keys[0] : (Keys[])mPressed.Clone(); }
         public bool IsKeyDown(Keys key) { return mPressed != null && mPressed.Contains(key); }
         public bool IsKeyUp(Keys key) { return !IsKeyDown(key); }

@@ -55,9 +55,14 @@ namespace MinimizeEngine.Tests
             ConsoleGame game = new ConsoleGame(UsageLevel.NORMAL);
             game.Press(Keys.OemTilde);
             Assert.True(game.Console.DrawConsole);
-            game.Type("help cls");
+            game.Type("help lis");
+            // Typed at speed: Shift goes down in the same frame as the C, one frame after the t.
+            Keyboard.SetState(new KeyboardState(Keys.T));
+            game.RunOneFrame();
+            game.Press(Keys.LeftShift, Keys.C);
+            game.Type("ommands");
             game.Press(Keys.Enter);
-            Assert.Equal(new[] { "User >> help cls", "cls: Clears the console output" }, game.Lines);
+            Assert.Equal(new[] { "User >> help listCommands", "listCommands: Lists the commands you may use" }, game.Lines);
             Assert.Equal("", game.Input);
         }
 
