@@ -256,12 +256,14 @@ namespace MinimizeEngine.Tests
             setter.Start();
             setter.Join();
             game.Open();
+            // The paste thread reads the clipboard twice, for the text and then for the cursor, so each wait
+            // lasts until the cursor moves: two threads in Mono's clipboard at once crash the process.
             game.Press(Keys.LeftControl, Keys.V);
-            for (int i = 0; i < 50 && game.Input == ""; i++)
+            for (int i = 0; i < 50 && game.Cursor != 3; i++)
                 Thread.Sleep(100);
             Assert.Equal("cls", game.Input);
             game.Press(Keys.Insert);
-            for (int i = 0; i < 50 && game.Input == "cls"; i++)
+            for (int i = 0; i < 50 && game.Cursor != 6; i++)
                 Thread.Sleep(100);
             Assert.Equal("clscls", game.Input);
         }
