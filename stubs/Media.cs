@@ -34,12 +34,13 @@ namespace Microsoft.Xna.Framework.Audio
         public SoundEffectInstance CreateInstance() { return new SoundEffectInstance(); }
     }
 
-    public class SoundEffectInstance
+    public class SoundEffectInstance : IDisposable
     {
         public SoundEffectInstance() { State = SoundState.Stopped; }
         public SoundState State { get; private set; }
         public void Play() { State = SoundState.Playing; }
         public void Pause() { if (State == SoundState.Playing) State = SoundState.Paused; }
         public void Stop() { State = SoundState.Stopped; }
+        public void Dispose() { Stop(); }
     }
 }

@@ -65,9 +65,11 @@ namespace Microsoft.Xna.Framework.Net
         internal int Port;
     }
 
-    public class AvailableNetworkSessionCollection : ReadOnlyCollection<AvailableNetworkSession>
+    public class AvailableNetworkSessionCollection : ReadOnlyCollection<AvailableNetworkSession>, IDisposable
     {
         internal AvailableNetworkSessionCollection(IList<AvailableNetworkSession> sessions) : base(sessions) { }
+        /// <summary>The list holds no connection of its own, so there is nothing to release.</summary>
+        public void Dispose() { }
     }
 
     /// <summary>One line-based TCP link to a peer; ReadLines gives the complete lines that have arrived.</summary>

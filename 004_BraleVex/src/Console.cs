@@ -250,6 +250,9 @@ namespace BraleVex
                 else
                     m_fFont = value;
 
+                // Before Initialize there is no font yet; Initialize loads it and sets the sizes.
+                if (m_fFont == null)
+                    return;
                 m_fFont.Spacing = 0;
                 m_iFontHeight = (int)m_fFont.MeasureString("A").Y;
                 // The console is one line taller than the output area, because the extra line
@@ -562,6 +565,8 @@ namespace BraleVex
         {
             m_lConsoleText.Clear();
             m_lLineColour.Clear();
+            // Nothing is left to scroll back through, so the view returns to the newest lines.
+            m_iCurrentLine = 0;
         }
 
         //Upon aquiring new text, we need to make sure we're not storing excess text
@@ -1220,9 +1225,9 @@ namespace BraleVex
             //Draw Cursor '|'
             if (m_bShowCursor)
             {
-                // The cursor is placed using the fixed glyph width and is shifted 3 pixels left so
-                // the bar sits between characters.
-                infoPos.X = fontMeasure * m_iCursorPos - 3;
+                // The cursor is placed using the fixed glyph width, counted from the first shown
+                // character, and is shifted 3 pixels left so the bar sits between characters.
+                infoPos.X = fontMeasure * (m_iCursorPos - (m_sCommandText.Length - test.Length)) - 3;
                 m_pSpriteBatch.DrawString(m_fFont, "|", infoPos, m_aTextColours[3]);
             }
 
@@ -1530,6 +1535,15 @@ namespace BraleVex
             catch (FileNotFoundException)
             {
                 Print("--- No Config File Found ---", ConsoleLevel.DEBUG);
+                if (stream != null)
+                {
+                    stream.Close();
+                }
+            }
+            catch (InvalidOperationException)
+            {
+                // A file that is not a saved config leaves every CVar as it was.
+                Print("--- Config File Could Not Be Read ---", ConsoleLevel.FAIL);
                 if (stream != null)
                 {
                     stream.Close();

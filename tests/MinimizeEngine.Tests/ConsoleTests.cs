@@ -170,6 +170,12 @@ namespace MinimizeEngine.Tests
             Assert.Equal(-4, game.ScrollLine);
             game.Press(Keys.PageDown);
             Assert.Equal(-3, game.ScrollLine);
+            // Clearing while scrolled back, then printing a little more than a screen, draws the newest lines.
+            game.Run("cls");
+            for (int i = 0; i < 11; i++)
+                game.Console.Print("again " + i);
+            game.RunOneFrame();
+            Assert.Equal(0, game.ScrollLine);
         }
 
         [Fact]
@@ -229,6 +235,11 @@ namespace MinimizeEngine.Tests
             Assert.Equal("5", volume.ToString());
             string file = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "SavedGames", AppDomain.CurrentDomain.FriendlyName, "BraleVex", "CVars.conf");
             Assert.Contains("Volume", File.ReadAllText(file));
+
+            File.WriteAllText(file, "not a config");
+            game.Run("loadConfig");
+            Assert.Equal("--- Config File Could Not Be Read ---", game.Lines.Last());
+            Assert.Equal("5", volume.ToString());
         }
 
         [Fact]

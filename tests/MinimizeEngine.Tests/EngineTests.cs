@@ -144,6 +144,8 @@ namespace MinimizeEngine.Tests
             Assert.True(MEAudioManager.IsPlaying());
             TestEngine.Run(game, "stopSong");
             Assert.True(MEAudioManager.IsStopped());
+            TestEngine.Run(game, "playSong");
+            Assert.Equal("Command playSong usage: Play a Song from the Minimize Engine Media Library", TestEngine.LastLine);
         }
 
         [Fact]
@@ -227,6 +229,13 @@ namespace MinimizeEngine.Tests
             MESceneGraphManager.UpdateTrianglePicking();
             Assert.Same(nearCube, MESceneGraphManager.PickedEntity);
             Assert.False(farCube.DrawBoundingSphere);
+            Assert.False(grid.Children[0].DrawBoundingBox);
+            // Once the cube is no longer picked, neither of its bounds stays switched on.
+            TestEngine.Mouse(0, 0, ButtonState.Released);
+            game.RunOneFrame();
+            MESceneGraphManager.UpdateTrianglePicking();
+            Assert.False(nearCube.DrawBoundingSphere);
+            Assert.False(nearCube.DrawBoundingBox);
         }
 
         [Fact]
@@ -241,6 +250,14 @@ namespace MinimizeEngine.Tests
             Assert.Same(cube, MESceneGraphManager.FindEntity("Cube-" + cube.ID));
             Assert.Null(MESceneGraphManager.FindEntity("Nothing-1"));
             Assert.Contains(cube.ComponentList[0], MESceneGraphManager.MasterComponentList);
+
+            // An entity made with isRoot false is not registered, but it updates, draws and takes children.
+            MEBaseEntity loose = new MEBaseEntity("Loose", Vector3.Zero, Matrix.Identity, false);
+            loose.Update(null);
+            loose.Draw();
+            Assert.False(loose.HasGotChildren);
+            loose.AddChildEntity(TestEngine.Cube(Vector3.Zero));
+            Assert.True(loose.HasGotChildren);
         }
 
         [Fact]

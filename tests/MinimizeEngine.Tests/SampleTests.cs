@@ -59,6 +59,13 @@ namespace MinimizeEngine.Tests
             sample.RunUntilOnly("GameScreenTest");
             sample.Press(Keys.Escape);
             Assert.True(sample.Exited);
+
+            // Quit Game in the pause menu ends the game too.
+            sample.Exited = false;
+            MEScreenManager.AddScreen((MEBaseScreen)Activator.CreateInstance(Type.GetType("MinimizeEngineDemo.Screens.PauseMenuScreen, Sample1"), true), PlayerIndex.One);
+            sample.Press(Keys.Down);
+            sample.Press(Keys.Enter);
+            Assert.True(sample.Exited);
         }
 
         [Fact]

@@ -31,10 +31,10 @@ namespace MinimizeEngine.Entities
         private Vector3 mScale = Vector3.One;
 
         // List for attaching components, can be inspected for debugging purposes
-        private List<MEBaseComponent> mComponentList;
+        private List<MEBaseComponent> mComponentList = new List<MEBaseComponent>();
 
         // Children and parent to implement a hierarchical scene graph
-        private List<MEBaseEntity> mChildren;
+        private List<MEBaseEntity> mChildren = new List<MEBaseEntity>();
         private MEBaseEntity mParent;
         private bool mDrawBoundingSphere = false;
         private bool mDrawBoundingBox = false;

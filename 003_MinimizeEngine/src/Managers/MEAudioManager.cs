@@ -21,6 +21,9 @@ namespace MinimizeEngine.Managers
         private static Dictionary<string, SoundEffect> mLoadedSoundEffects = new Dictionary<string, SoundEffect>();
 
         private static Dictionary<string, Song> mLoadedSongs = new Dictionary<string, Song>();
+
+        // The instances that PlaySoundEffect started, by sound name, so stop and pause reach them
+        private static Dictionary<string, List<SoundEffectInstance>> mPlayingSoundEffects = new Dictionary<string, List<SoundEffectInstance>>();
         #endregion
 
         #region Constructors
@@ -131,6 +134,7 @@ namespace MinimizeEngine.Managers
             if (!string.IsNullOrEmpty(soundName) && !string.IsNullOrEmpty(pathName))
             {
                 mLoadedSoundEffects.Add(soundName, MinimizeEngine.ContentManager.Load<SoundEffect>(pathName));
+                mPlayingSoundEffects.Add(soundName, new List<SoundEffectInstance>());
             }
         }
 
@@ -139,8 +143,17 @@ namespace MinimizeEngine.Managers
             if (!string.IsNullOrEmpty(soundName))
             {
                 // Each call creates a new instance, so several plays of the same effect can
-                // overlap; an unknown name throws KeyNotFoundException.
-                mLoadedSoundEffects[soundName].CreateInstance().Play();
+                // overlap; an unknown name throws KeyNotFoundException. Instances that have
+                // finished are released first.
+                List<SoundEffectInstance> instances = mPlayingSoundEffects[soundName];
+                foreach (SoundEffectInstance finished in instances.FindAll(i => i.State == SoundState.Stopped))
+                {
+                    finished.Dispose();
+                    instances.Remove(finished);
+                }
+                SoundEffectInstance instance = mLoadedSoundEffects[soundName].CreateInstance();
+                instance.Play();
+                instances.Add(instance);
             }
         }
 
@@ -148,9 +161,13 @@ namespace MinimizeEngine.Managers
         {
             if (!string.IsNullOrEmpty(soundName))
             {
-                // This stops a freshly created instance, not one started by PlaySoundEffect, so a
-                // sound already playing keeps playing.
-                mLoadedSoundEffects[soundName].CreateInstance().Stop();
+                // Stops and releases every instance that PlaySoundEffect started for this name.
+                foreach (SoundEffectInstance instance in mPlayingSoundEffects[soundName])
+                {
+                    instance.Stop();
+                    instance.Dispose();
+                }
+                mPlayingSoundEffects[soundName].Clear();
             }
         }
 
@@ -158,9 +175,11 @@ namespace MinimizeEngine.Managers
         {
             if (!string.IsNullOrEmpty(soundName))
             {
-                // As with stop, the pause acts on a new instance and leaves earlier playing
-                // instances untouched.
-                mLoadedSoundEffects[soundName].CreateInstance().Pause();
+                // Pauses every instance that PlaySoundEffect started for this name.
+                foreach (SoundEffectInstance instance in mPlayingSoundEffects[soundName])
+                {
+                    instance.Pause();
+                }
             }
         }
 

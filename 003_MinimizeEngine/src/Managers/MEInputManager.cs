@@ -105,9 +105,9 @@ namespace MinimizeEngine.Managers
             int w = MEEngineManager.Game.Window.ClientBounds.Width;
             int h = MEEngineManager.Game.Window.ClientBounds.Height;
 
-            // Strict comparisons, so a cursor exactly on the left or top edge at 0 counts as
-            // outside. Coordinates are relative to the client area.
-            if (CurrentMouseState.X > 0 && CurrentMouseState.X < w && CurrentMouseState.Y > 0 && CurrentMouseState.Y < h)
+            // Coordinates are relative to the client area, so 0 is its left or top column and w or
+            // h lies just outside.
+            if (CurrentMouseState.X >= 0 && CurrentMouseState.X < w && CurrentMouseState.Y >= 0 && CurrentMouseState.Y < h)
             {
                 return true;
             }

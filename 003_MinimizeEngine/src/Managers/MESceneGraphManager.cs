@@ -199,6 +199,7 @@ namespace MinimizeEngine.Managers
                     }
 
                     ((MERenderComponent)baseComponent).Parent.DrawBoundingSphere = false;
+                    baseComponent.Parent.DrawBoundingBox = false;
                 }
 
                 else if (baseComponent is MEGridSectionRenderComponent)
@@ -207,20 +208,17 @@ namespace MinimizeEngine.Managers
                     // check, so they sit behind every model hit.
                     BoundingBox box = ((MEGridSectionRenderComponent)baseComponent).Parent.BoundingBox;
                     possibleDist = box.Intersects(cameraRay);
+                    baseComponent.Parent.DrawBoundingBox = false;
 
-                    if (!possibleDist.HasValue)
-                    {
-                        baseComponent.Parent.DrawBoundingBox = false;
-                    }
-                    else
+                    if (possibleDist.HasValue)
                     {
                         mPickedEntitiesList.Add(baseComponent.Parent);
                     }
                 }
             }
 
-            // Only the chosen entity gets its bounds drawn; model spheres were cleared in the loop
-            // and missed grid boxes were switched off.
+            // Only the chosen entity gets its bounds drawn; model spheres and every box were cleared
+            // in the loop.
             if (mPickedEntitiesList.Count > 0)
             {
                 mPickedEntity = mPickedEntitiesList[0];

@@ -99,8 +99,9 @@ namespace MinimizeEngine.Menu_System
             if (inputManager.IsMenuOptionSelected())
             {
                 // Select is checked before cancel, so if both are pressed in the same frame only
-                // the selection runs.
-                OnEntrySelected(mSelectedEntry);
+                // the selection runs. An index left past the end by removed entries selects nothing.
+                if (mSelectedEntry < mMenuEntries.Count)
+                    OnEntrySelected(mSelectedEntry);
             }
 
             //Menu option cancel input

@@ -131,9 +131,10 @@ namespace MinimizeEngine.Networking
                     new Vector2(10, 10),
                     Color.Black);
 
+            AvailableNetworkSessionCollection p2pAvailableSessions = null;
             try
             {
-                AvailableNetworkSessionCollection p2pAvailableSessions =
+                p2pAvailableSessions =
                     NetworkSession.Find(
                         NetworkSessionType.SystemLink,
                         mMaxLocalGamers,
@@ -154,6 +155,12 @@ namespace MinimizeEngine.Networking
             catch (Exception e)
             {
                 mNetworkErrorMessage = e.Message;
+            }
+            finally
+            {
+                // The search results are released whether or not a session was joined.
+                if (p2pAvailableSessions != null)
+                    p2pAvailableSessions.Dispose();
             }
 
         }

@@ -28,10 +28,17 @@ namespace MinimizeEngineDemo.Screens
           
             // Hook up menu event handlers,  cancel option is used for exiting/back.
             resumeGameMenuEntry.Selected += OnMenuScreenCanceled;
+            quitGameMenuEntry.Selected += QuitGameMenuEntrySelected;
 
             // Add entries to the menu.
             MenuEntries.Add(resumeGameMenuEntry);
             MenuEntries.Add(quitGameMenuEntry);
+        }
+
+        // Quitting from the pause menu ends the game.
+        void QuitGameMenuEntrySelected(object sender, System.EventArgs eventArgs)
+        {
+            MEEngineManager.Game.Exit();
         }
 
         #endregion

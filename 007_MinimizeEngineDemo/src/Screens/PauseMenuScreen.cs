@@ -19,11 +19,15 @@ namespace MinimizeEngineDemo.Screens
             IsPopup = true;
             MEMenuEntry resumeGameMenuEntry = new MEMenuEntry("Resume Game");
             MEMenuEntry quitGameMenuEntry = new MEMenuEntry("Quit Game");
-            // Resume reuses the cancel handler; Quit has no Selected handler, so choosing it does
-            // nothing.
+            // Resume reuses the cancel handler; Quit ends the game.
             resumeGameMenuEntry.Selected += new EventHandler<EventArgs>(OnMenuScreenCanceled);
+            quitGameMenuEntry.Selected += new EventHandler<EventArgs>(QuitGameMenuEntrySelected);
             MenuEntries.Add(resumeGameMenuEntry);
             MenuEntries.Add(quitGameMenuEntry);
+        }
+        private void QuitGameMenuEntrySelected(object sender, EventArgs eventArgs)
+        {
+            MEEngineManager.Game.Exit();
         }
         public override void Draw(Microsoft.Xna.Framework.GameTime gameTime)
         {

@@ -13,6 +13,8 @@ namespace MinimizeEngine.Components.Render
 
         private VertexBuffer mVertexBuffer;
 
+        private VertexDeclaration mVertexDeclaration;
+
         private BasicEffect mBasicEffect = null;
 
         private Matrix mScaleMatrix;
@@ -29,8 +31,10 @@ namespace MinimizeEngine.Components.Render
             // Sized for exactly two vertices, which is one line segment.
             mVertexBuffer = new VertexBuffer(MinimizeEngine.DeviceManager.GraphicsDevice, VertexPositionColor.SizeInBytes * mVertices.Length, BufferUsage.None);
             mVertexBuffer.SetData(mVertices);
+            mVertexDeclaration = new VertexDeclaration(MinimizeEngine.DeviceManager.GraphicsDevice, VertexPositionColor.VertexElements);
             mBasicEffect = new BasicEffect(MinimizeEngine.DeviceManager.GraphicsDevice, null);
-            mBasicEffect.LightingEnabled = true;
+            // The vertices carry no normals, so they are drawn unlit in their own colour.
+            mBasicEffect.LightingEnabled = false;
 
             mScaleMatrix = Matrix.CreateScale(this.Parent.Scale);
             // Scale is applied first, then rotation, then translation, so the line rotates about
@@ -59,6 +63,7 @@ namespace MinimizeEngine.Components.Render
             {
                 pass.Begin();
 
+                MinimizeEngine.DeviceManager.GraphicsDevice.VertexDeclaration = mVertexDeclaration;
                 MinimizeEngine.DeviceManager.GraphicsDevice.Vertices[0].SetSource(mVertexBuffer, 0, VertexPositionColor.SizeInBytes);
                 // Draws a single line primitive from the two buffered vertices.
                 MinimizeEngine.DeviceManager.GraphicsDevice.DrawPrimitives(PrimitiveType.LineList, 0, 1);

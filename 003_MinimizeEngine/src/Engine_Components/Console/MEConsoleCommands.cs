@@ -49,10 +49,12 @@ namespace MinimizeEngine.Engine_Components.Console
         }
 
         /// <summary>
-        /// The song name is taken from the first argument.
+        /// The song name is taken from the first argument; without one, the usage is shown.
         /// </summary>
         public override bool Invoke(List<string> args)
         {
+            if (args.Count == 0)
+                return false;
             MEAudioManager.PlaySong(args[0]);
             return true;
         }

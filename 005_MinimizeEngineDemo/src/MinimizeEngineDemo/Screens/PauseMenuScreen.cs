@@ -35,9 +35,18 @@ namespace MinimizeEngineDemo.Screens
             // Resume uses the cancel handler, so choosing it does the same as backing out of the
             // menu.
             resumeGameMenuEntry.Selected += new EventHandler<EventArgs>(OnMenuScreenCanceled);
+            quitGameMenuEntry.Selected += new EventHandler<EventArgs>(QuitGameMenuEntrySelected);
 
             MenuEntries.Add(resumeGameMenuEntry);
             MenuEntries.Add(quitGameMenuEntry);
+        }
+
+        /// <summary>
+        /// Event handler for when the Quit Game menu entry is selected: the game ends.
+        /// </summary>
+        void QuitGameMenuEntrySelected(object sender, EventArgs eventArgs)
+        {
+            MEEngineManager.Game.Exit();
         }
         #endregion
 
