@@ -270,35 +270,35 @@ namespace MinimizeEngine
 
             // One variable is reused for each command; each registration passes a new instance, so
             // reusing the variable is harmless.
-            Command cmdCmdCreateCube = new Command_CreateCube();
-            mConsole.RegisterCommand(cmdCmdCreateCube);
+            Command command = new Command_CreateCube();
+            mConsole.RegisterCommand(command);
 
-            cmdCmdCreateCube = new Command_CreateShip();
-            mConsole.RegisterCommand(cmdCmdCreateCube);
+            command = new Command_CreateShip();
+            mConsole.RegisterCommand(command);
 
-            cmdCmdCreateCube = new Command_CreateSphere();
-            mConsole.RegisterCommand(cmdCmdCreateCube);
+            command = new Command_CreateSphere();
+            mConsole.RegisterCommand(command);
 
-            cmdCmdCreateCube = new Command_PlaySong();
-            mConsole.RegisterCommand(cmdCmdCreateCube);
+            command = new Command_PlaySong();
+            mConsole.RegisterCommand(command);
 
-            cmdCmdCreateCube = new Command_PauseSong();
-            mConsole.RegisterCommand(cmdCmdCreateCube);
+            command = new Command_PauseSong();
+            mConsole.RegisterCommand(command);
 
-            cmdCmdCreateCube = new Command_ResumeSong();
-            mConsole.RegisterCommand(cmdCmdCreateCube);
+            command = new Command_ResumeSong();
+            mConsole.RegisterCommand(command);
 
-            cmdCmdCreateCube = new Command_StopSong();
-            mConsole.RegisterCommand(cmdCmdCreateCube);
+            command = new Command_StopSong();
+            mConsole.RegisterCommand(command);
 
-            cmdCmdCreateCube = new Command_OpenForm();
-            mConsole.RegisterCommand(cmdCmdCreateCube);
+            command = new Command_OpenForm();
+            mConsole.RegisterCommand(command);
 
-            cmdCmdCreateCube = new Command_RestartDevice();
-            mConsole.RegisterCommand(cmdCmdCreateCube);
+            command = new Command_RestartDevice();
+            mConsole.RegisterCommand(command);
 
-            CVar_Language cvarCvarLanguage = new CVar_Language();
-            mConsole.RegisterCVar(cvarCvarLanguage);
+            CVar_Language cvarLanguage = new CVar_Language();
+            mConsole.RegisterCVar(cvarLanguage);
         }
 
         /// <summary>
@@ -383,7 +383,7 @@ namespace MinimizeEngine
         {
             // Example: a 1024 by 768 viewport gives 1024 / 768, about 1.333.
             mAspectRatio = (float)mGraphicsDeviceManager.GraphicsDevice.Viewport.Width /
-                 (float)mGraphicsDeviceManager.GraphicsDevice.Viewport.Height;
+                 mGraphicsDeviceManager.GraphicsDevice.Viewport.Height;
 
             MECameraManager.SetAllProjections(mAspectRatio);
         }

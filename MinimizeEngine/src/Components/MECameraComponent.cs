@@ -135,8 +135,6 @@ namespace MinimizeEngine.Components
 
             Matrix transform = Matrix.CreateTranslation(0f, 0f, 0f);
 
-            Matrix identity = Matrix.Identity;
-
             // The ray uses the device's current viewport, not the stored mViewport, and an
             // identity world so the result is in world space.
             Vector3 nearPoint = MinimizeEngine.DeviceManager.GraphicsDevice.Viewport.Unproject(nearSource, Parent.Projection, Parent.View, transform);

@@ -165,7 +165,6 @@ namespace MinimizeEngine.Managers
             float distance = float.MaxValue;
             float? possibleDist = float.MaxValue;
             bool isInsideBounds;
-            Vector3 triangleHitPoint;
             Vector3 vert1, vert2, vert3;
             vert1 = vert2 = vert3 = Vector3.Zero;
 
@@ -198,7 +197,7 @@ namespace MinimizeEngine.Managers
                         }
                     }
 
-                    ((MERenderComponent)baseComponent).Parent.DrawBoundingSphere = false;
+                    baseComponent.Parent.DrawBoundingSphere = false;
                     baseComponent.Parent.DrawBoundingBox = false;
                 }
 
@@ -206,7 +205,7 @@ namespace MinimizeEngine.Managers
                 {
                     // Grid sections only test their box; hits are appended without any distance
                     // check, so they sit behind every model hit.
-                    BoundingBox box = ((MEGridSectionRenderComponent)baseComponent).Parent.BoundingBox;
+                    BoundingBox box = baseComponent.Parent.BoundingBox;
                     possibleDist = box.Intersects(cameraRay);
                     baseComponent.Parent.DrawBoundingBox = false;
 

@@ -125,11 +125,11 @@ namespace MinimizeEngine.Engine_Components.Console
             {
                 // With the camera at (0,0,0) and an identity rotation, Forward is (0,0,-1), so the
                 // cube lands at (0,0,-5).
-                MEBaseEntity temp = new MEBaseEntity("Cube",
+                MEBaseEntity entity = new MEBaseEntity("Cube",
                     MECameraManager.mActiveCamera.Parent.Position +
                     (MECameraManager.mActiveCamera.Parent.Rotation.Forward * 5),
                     Matrix.Identity);
-                MERenderComponent renderComponent = new MERenderComponent(temp, PrimitiveShape.Cube);
+                MERenderComponent renderComponent = new MERenderComponent(entity, PrimitiveShape.Cube);
                 return true;
             }
             else if (args.Count == 3)
@@ -141,10 +141,10 @@ namespace MinimizeEngine.Engine_Components.Console
                 position.Y = Parser.toFloat(args[1]);
                 position.Z = Parser.toFloat(args[2]);
 
-                MEBaseEntity temp = new MEBaseEntity("Cube",
+                MEBaseEntity entity = new MEBaseEntity("Cube",
                                     position,
                                     Matrix.Identity);
-                MERenderComponent renderComponent = new MERenderComponent(temp, PrimitiveShape.Cube);
+                MERenderComponent renderComponent = new MERenderComponent(entity, PrimitiveShape.Cube);
                 return true;
             }
             else
@@ -169,11 +169,11 @@ namespace MinimizeEngine.Engine_Components.Console
         {
             if (args.Count < 3)
             {
-                MEBaseEntity temp = new MEBaseEntity("Sphere",
+                MEBaseEntity entity = new MEBaseEntity("Sphere",
                     MECameraManager.mActiveCamera.Parent.Position +
                     (MECameraManager.mActiveCamera.Parent.Rotation.Forward * 5),
                     Matrix.Identity);
-                MERenderComponent renderComponent = new MERenderComponent(temp, PrimitiveShape.Sphere);
+                MERenderComponent renderComponent = new MERenderComponent(entity, PrimitiveShape.Sphere);
                 return true;
             }
             else if (args.Count == 3)
@@ -183,10 +183,10 @@ namespace MinimizeEngine.Engine_Components.Console
                 position.Y = Parser.toFloat(args[1]);
                 position.Z = Parser.toFloat(args[2]);
 
-                MEBaseEntity temp = new MEBaseEntity("Sphere",
+                MEBaseEntity entity = new MEBaseEntity("Sphere",
                                     position,
                                     Matrix.Identity);
-                MERenderComponent renderComponent = new MERenderComponent(temp, PrimitiveShape.Sphere);
+                MERenderComponent renderComponent = new MERenderComponent(entity, PrimitiveShape.Sphere);
                 return true;
             }
             else
@@ -212,11 +212,11 @@ namespace MinimizeEngine.Engine_Components.Console
         {
             if (args.Count < 3)
             {
-                MEBaseEntity temp = new MEBaseEntity("Ship",
+                MEBaseEntity entity = new MEBaseEntity("Ship",
                     MECameraManager.mActiveCamera.Parent.Position +
                     (MECameraManager.mActiveCamera.Parent.Rotation.Forward * 5),
                     Matrix.Identity);
-                MERenderComponent renderComponent = new MERenderComponent(temp, "Content/Models/Ship");
+                MERenderComponent renderComponent = new MERenderComponent(entity, "Content/Models/Ship");
                 return true;
             }
             else if (args.Count == 3)
@@ -226,10 +226,10 @@ namespace MinimizeEngine.Engine_Components.Console
                 position.Y = Parser.toFloat(args[1]);
                 position.Z = Parser.toFloat(args[2]);
 
-                MEBaseEntity temp = new MEBaseEntity("Ship",
+                MEBaseEntity entity = new MEBaseEntity("Ship",
                                     position,
                                     Matrix.Identity);
-                MERenderComponent renderComponent = new MERenderComponent(temp, "Content/Models/Ship");
+                MERenderComponent renderComponent = new MERenderComponent(entity, "Content/Models/Ship");
                 return true;
             }
             else

@@ -66,37 +66,37 @@ namespace MinimizeEngine.Entities.Grid_System
             float paddingHeight = 0.0f; // Optional spacing between each section
             float paddingWidth = 0.0f;
 
-            MEGridSection temp = null; // Collects entities temporarily
-            MEGridSectionRenderComponent tempComponent = null; // Collects components temporarily
+            MEGridSection section = null; // Collects entities temporarily
+            MEGridSectionRenderComponent sectionRenderComponent = null; // Collects components temporarily
             // One effect is shared by every section, so changing it changes all of them. If the
             // texture is not found, the effect gets a null texture.
-            BasicEffect tempEffect = new BasicEffect(
+            BasicEffect sectionEffect = new BasicEffect(
                 MinimizeEngine.DeviceManager.GraphicsDevice, null);
-            tempEffect.TextureEnabled = true;
-            tempEffect.Texture = METextureManager.GetTexture2D(mTextureName); // Load Texture
+            sectionEffect.TextureEnabled = true;
+            sectionEffect.Texture = METextureManager.GetTexture2D(mTextureName); // Load Texture
 
             // Zero or negative rows or columns produce no sections.
             for (int rows = 0; rows < mRows; height += mGSHeight, paddingHeight += mPadding, rows++)
             {
                 for (int cols = 0; cols < mColumns; width += mGSWidth, paddingWidth += mPadding, cols++)
                 {
-                    Vector3 tempPosition = Position +
+                    Vector3 sectionPosition = Position +
                         new Vector3(width + paddingWidth, 0.0f, height + paddingHeight); //position of each grid
 
                     // Each section's Vector2 holds the row in X and the column in Y.
-                    temp = new MEGridSection(this.Name + "_" + rows + "_" + cols, // Name of each grid
-                        tempPosition, // Positon of each grid
+                    section = new MEGridSection(this.Name + "_" + rows + "_" + cols, // Name of each grid
+                        sectionPosition, // Positon of each grid
                         new Vector2(rows, cols), // Coordinates for each grid
                         mGSWidth, mGSHeight, // Width and Height for each section
                         this.Rotation); // Rotation of each grid
                     // New Grid
-                    tempComponent = new MEGridSectionRenderComponent(temp, mTextureName, Vector3.Backward, Vector3.Up);
+                    sectionRenderComponent = new MEGridSectionRenderComponent(section, mTextureName, Vector3.Backward, Vector3.Up);
                     // Shared effect for each section
-                    tempComponent.BasicEffect = tempEffect;
+                    sectionRenderComponent.BasicEffect = sectionEffect;
                     // Add grid section as child entity
-                    this.AddChildEntity(temp);
+                    this.AddChildEntity(section);
                     // Add component (render) the grid section
-                    this.AddComponent(tempComponent);
+                    this.AddComponent(sectionRenderComponent);
                 }
                 // When moving up in grid, each grid iterations must be set to origin
                 width = 0.0f;
