@@ -24,12 +24,12 @@ namespace BraleVex
 		/// </summary>
 		public bool Parse(out string name, out List<string> args)
 		{
-			char m_cSeparator = ' ';
+			char separator = ' ';
 			m_lArgs = new List<string>();
 			name = "";
 
 			//Fast processing
-			if (m_sCommand.IndexOf(m_cSeparator) == -1)
+			if (m_sCommand.IndexOf(separator) == -1)
 			{
 				name = m_sCommand;
 				args = m_lArgs;
@@ -60,10 +60,10 @@ namespace BraleVex
 
 		private bool HandleChar(char chr)
 		{
-			char m_cSeparator = ' ';
-			char m_cEscape = '\\';
-			char m_cQuote = '"';
-			if (chr == m_cSeparator)
+			char separator = ' ';
+			char escape = '\\';
+			char quote = '"';
+			if (chr == separator)
 			{
 				if (!m_bIsQuoted)
 				{
@@ -71,15 +71,15 @@ namespace BraleVex
 				}
 				else
 				{
-					m_sTemp += m_cSeparator;
+					m_sTemp += separator;
 					m_bShouldAddLast = true;
 				}
 			}
-			else if (chr == m_cQuote)
+			else if (chr == quote)
 			{
 				if (m_bIsEscaped)
 				{
-					m_sTemp += m_cQuote;
+					m_sTemp += quote;
 					m_bIsEscaped = false;
 					m_bShouldAddLast = true;
 				}
@@ -93,11 +93,11 @@ namespace BraleVex
 					m_bIsQuoted = true;
 				}
 			}
-			else if (chr == m_cEscape)
+			else if (chr == escape)
 			{
 				if (m_bIsEscaped)
 				{
-					m_sTemp += m_cEscape;
+					m_sTemp += escape;
 					m_bIsEscaped = false;
 					m_bShouldAddLast = true;
 				}

@@ -42,7 +42,7 @@ namespace BraleVex
         /// One interval in milliseconds serves as the key repeat delay and as the grace period
         /// after opening, during which the tilde that opened the console cannot also close it.
         /// </summary>
-        private const long KEYSTROKE_SPEED = ((115)); //Keycheck interval in milliseconds
+        private const long KEYSTROKE_SPEED = 115; //Keycheck interval in milliseconds
         #endregion
         #region Game Variables
         private Game m_pGame;
@@ -76,7 +76,7 @@ namespace BraleVex
         private Texture2D m_tBlankTexture; //Blank
 
         //console background
-        private RectangleSprite console;
+        private RectangleSprite m_pBackground;
 
         private SpriteFont m_fFont; //Console Font
 
@@ -103,7 +103,7 @@ namespace BraleVex
         /// Game time in milliseconds of the last accepted key press, used to space out repeats of a
         /// held key.
         /// </summary>
-        private double m_lLastKeyPress; //Last time a key was pressed
+        private double m_dLastKeyPress; //Last time a key was pressed
         private bool m_bShowCursor; //toggle for '|'
         private bool m_bShowBackground; //toggle to show black background
         private  UsageLevel m_eUsageLevel = UsageLevel.NORMAL; //Show level
@@ -119,7 +119,7 @@ namespace BraleVex
         /// Key names are matched against Keys.ToString(), and the first entry with a matching name
         /// wins, so only the first of two entries with the same name ever takes effect.
         /// </summary>
-        AllowedInput[] m_sAInput =
+        AllowedInput[] m_aAllowedInput =
         {
 		    // Row 1
             new AllowedInput("D1", "1", "!"),
@@ -219,13 +219,13 @@ namespace BraleVex
         public Color BackgroundColour
         {
             get {
-                if (console != null)
-                    return console.Colour;
+                if (m_pBackground != null)
+                    return m_pBackground.Colour;
                 else return Color.Black;
             }
             set {
-                if (console != null)
-                    console.Colour = value;
+                if (m_pBackground != null)
+                    m_pBackground.Colour = value;
             }
         }
 
@@ -339,8 +339,8 @@ namespace BraleVex
             m_vConsoleSize = new Vector2(m_pGame.GraphicsDevice.Viewport.Width, m_iFontHeight * (m_iConsoleLines + 1));
 
             //console background
-            console = new RectangleSprite(0, 0, 300, 300, m_tBlankTexture);
-            console.Colour = new Color(0, 0, 0, 100);
+            m_pBackground = new RectangleSprite(0, 0, 300, 300, m_tBlankTexture);
+            m_pBackground.Colour = new Color(0, 0, 0, 100);
             #endregion
             #region Log File
             // The previous log is deleted, so each run starts a fresh file. If either call throws
@@ -500,8 +500,7 @@ namespace BraleVex
                     //Add the string up until the max length
                     if (temp <= 0 || next - temp > maxLength)
                     {
-                        string temp2 = str.Substring(0, maxLength);
-                        list.Add(temp2);
+                        list.Add(str.Substring(0, maxLength));
                         str = str.Remove(0, maxLength);
                     }
                     //Otherwise break the string at the last whitespace before the maximum length index
@@ -509,16 +508,14 @@ namespace BraleVex
                     {
                         // The break is made at the space, and the space itself stays at the start
                         // of the next piece.
-                        string temp2 = str.Substring(0, temp);
-                        list.Add(temp2);
+                        list.Add(str.Substring(0, temp));
                         str = str.Remove(0, temp);
                     }
                 }
                 else
                 {
                     //Cut the string off after the maximum length index and add it to the list
-                    string temp2 = str.Substring(0, maxLength);
-                    list.Add(temp2);
+                    list.Add(str.Substring(0, maxLength));
                     str = str.Remove(0, maxLength);
                 }
             }
@@ -718,7 +715,7 @@ namespace BraleVex
             }
 
             //Temporary time variable
-            double timeToCheck = (double)gameTime.TotalGameTime.TotalMilliseconds - (double)m_lLastKeyPress;
+            double timeToCheck = gameTime.TotalGameTime.TotalMilliseconds - m_dLastKeyPress;
 
             //Impose a check to determine if a SPECIFIC key was released or held for sufficient time (KEYSTROKE_SPEED)
             //To enable multiple keystrokes
@@ -752,7 +749,7 @@ namespace BraleVex
             */
             if (!this.DrawConsole)
                 return;
-            console.Size = m_vConsoleSize;
+            m_pBackground.Size = m_vConsoleSize;
             m_pMouseState = Mouse.GetState();
             // Up & Down    /
             {
@@ -786,7 +783,7 @@ namespace BraleVex
 
         private void UpdateKeyboard(GameTime gameTime)
         {
-            m_lLastKeyPress = gameTime.TotalGameTime.TotalMilliseconds;
+            m_dLastKeyPress = gameTime.TotalGameTime.TotalMilliseconds;
             m_pLastKeyboardState = m_pKeyboardState;
         }
 
@@ -959,30 +956,30 @@ namespace BraleVex
             else
             {
                 // Keys not in the table, and keys handled above, add nothing to the buffer.
-                for(int i=0; i < m_sAInput.Length; i++)
+                for(int i=0; i < m_aAllowedInput.Length; i++)
                 {
-                    if (key.ToString() == m_sAInput[i].input)
+                    if (key.ToString() == m_aAllowedInput[i].input)
                     {
                         if (m_pKeyboardState.IsKeyDown(Keys.RightShift) || m_pKeyboardState.IsKeyDown(Keys.LeftShift))
                         {
                             if (m_iCursorPos == m_sCommandText.Length)
                             {
-                                m_sCommandText += m_sAInput[i].shiftOutput;
+                                m_sCommandText += m_aAllowedInput[i].shiftOutput;
                             }
                             else
                             {
-                                m_sCommandText = m_sCommandText.Insert(m_iCursorPos, m_sAInput[i].shiftOutput);
+                                m_sCommandText = m_sCommandText.Insert(m_iCursorPos, m_aAllowedInput[i].shiftOutput);
                             }
                         }
                         else
                         {
                             if (m_iCursorPos == m_sCommandText.Length)
                             {
-                                m_sCommandText += m_sAInput[i].output;
+                                m_sCommandText += m_aAllowedInput[i].output;
                             }
                             else
                             {
-                                m_sCommandText = m_sCommandText.Insert(m_iCursorPos, m_sAInput[i].output);
+                                m_sCommandText = m_sCommandText.Insert(m_iCursorPos, m_aAllowedInput[i].output);
                             }
                         }
                         // The cursor moves by one because every table output is a single
@@ -1118,7 +1115,7 @@ namespace BraleVex
                    shortestLength = complete[j].Length;
             }
 
-            string Founded = "";
+            string commonPrefix = "";
             for (int i = 0; i < shortestLength; i++)
             {
                 bool breakout = false;
@@ -1132,14 +1129,14 @@ namespace BraleVex
                 }
                 if (breakout)
                     break;
-                Founded += complete[0][i];
+                commonPrefix += complete[0][i];
             }
 
             // If the shared prefix differs in length from the input, the input is replaced by that
             // prefix. Otherwise all the options are printed on one line.
-            if (Founded.Length != m_sCommandText.Length)
+            if (commonPrefix.Length != m_sCommandText.Length)
             {
-                m_sCommandText = Founded;
+                m_sCommandText = commonPrefix;
                 m_iCursorPos = m_sCommandText.Length;
                 return;
             }
@@ -1164,7 +1161,7 @@ namespace BraleVex
             //Console Background
             if (m_bShowBackground)
             {
-                console.DrawElement(gameTime, m_pSpriteBatch);
+                m_pBackground.DrawElement(gameTime, m_pSpriteBatch);
             }
 
             //begin console text
@@ -1193,17 +1190,17 @@ namespace BraleVex
             int fontMeasure = (int)(m_fFont.MeasureString("a").X);
 
             //String to display
-            string test;
+            string visibleText;
             // The input line shows at most a viewport's width of characters, ending at the cursor.
             // For example, 114 visible characters with the cursor at 150 start the text at index
             // 36.
             if (m_iCursorPos - m_vConsoleSize.X / fontMeasure < 0)
             {
-                test = m_sCommandText;
+                visibleText = m_sCommandText;
             }
             else
             {
-                test = m_sCommandText.Substring(m_iCursorPos - (int)(m_vConsoleSize.X / fontMeasure));
+                visibleText = m_sCommandText.Substring(m_iCursorPos - (int)(m_vConsoleSize.X / fontMeasure));
             }
 
             //Changes draw flags for cursor '|'
@@ -1216,7 +1213,7 @@ namespace BraleVex
             //Draw the font and cursor '|'
             try
             {
-                m_pSpriteBatch.DrawString(m_fFont, test, infoPos, m_aTextColours[3]);
+                m_pSpriteBatch.DrawString(m_fFont, visibleText, infoPos, m_aTextColours[3]);
             }
             catch (ArgumentException)
             {
@@ -1227,7 +1224,7 @@ namespace BraleVex
             {
                 // The cursor is placed using the fixed glyph width, counted from the first shown
                 // character, and is shifted 3 pixels left so the bar sits between characters.
-                infoPos.X = fontMeasure * (m_iCursorPos - (m_sCommandText.Length - test.Length)) - 3;
+                infoPos.X = fontMeasure * (m_iCursorPos - (m_sCommandText.Length - visibleText.Length)) - 3;
                 m_pSpriteBatch.DrawString(m_fFont, "|", infoPos, m_aTextColours[3]);
             }
 
@@ -1318,10 +1315,10 @@ namespace BraleVex
         {
             if (m_dCommands.ContainsKey(cmd))
             {
-                Command temp = (Command)m_dCommands[cmd];
+                Command command = m_dCommands[cmd];
 
                 //Usage level check
-                if (temp.UsageLevel < m_eUsageLevel)
+                if (command.UsageLevel < m_eUsageLevel)
                 {
                     Print("Don't have the required permission to use the command: " + cmd, ConsoleLevel.WARN);
                     return false;
@@ -1330,15 +1327,15 @@ namespace BraleVex
 
                 // If Invoke returns false, usage is printed. For the cvar command with arguments,
                 // the first argument is reported as the missing CVar.
-                if (!temp.Invoke(args))
+                if (!command.Invoke(args))
                 {
                     //It's usually the cvar function that calls this kind of thing so tell the user what CVar is not found.
-                    if (temp.Name == "cvar" && args.Count > 0)
+                    if (command.Name == "cvar" && args.Count > 0)
                     {
                         Print("CVar " + args[0] + " not found.", ConsoleLevel.WARN);
                         return false;
                     }
-                    Print("Command " + cmd + " usage: " + temp.Usage, ConsoleLevel.WARN);
+                    Print("Command " + cmd + " usage: " + command.Usage, ConsoleLevel.WARN);
                     return false;
                 }
             }
