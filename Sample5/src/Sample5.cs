@@ -20,14 +20,14 @@ namespace MinimizeEngineDemo
         // Starts up the Minimize Engine
         static void StartEngine()
         {
-            MEEngineManager Minimize = new MEEngineManager("Sample 5 - Scene Graph");
+            MEEngineManager gameEngine = new MEEngineManager("Sample 5 - Scene Graph");
             // Set before any screen is created, because screens call Exit and ResetElapsedTime
             // through this static.
-            MEEngineManager.Game = Minimize;
+            MEEngineManager.Game = gameEngine;
 
             SetupScreens();
 
-            Minimize.Run();
+            gameEngine.Run();
         }
 
         #endregion

@@ -19,17 +19,17 @@ namespace MinimizeEngineDemo.Screens
         {
             // create our menu entries.
             MEMenuEntry playGameMenuEntry = new MEMenuEntry("Load Sample 5 - Scene Graph");
-            MEMenuEntry optionsScreenMenuEntry = new MEMenuEntry("Exit Game");
+            MEMenuEntry exitMenuEntry = new MEMenuEntry("Exit Game");
 
             // hook up menu event handlers
             playGameMenuEntry.Selected += PlayGameMenuEntrySelected;
             // The exit entry reuses the cancel handler, so choosing it and cancelling the menu
             // both end the game.
-            optionsScreenMenuEntry.Selected += OnMenuScreenCanceled;
+            exitMenuEntry.Selected += OnMenuScreenCanceled;
 
             // add entries to the menu.
             MenuEntries.Add(playGameMenuEntry);
-            MenuEntries.Add(optionsScreenMenuEntry);
+            MenuEntries.Add(exitMenuEntry);
         }
 
         #endregion

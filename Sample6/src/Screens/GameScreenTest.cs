@@ -42,7 +42,7 @@ namespace MinimizeEngineDemo.Screens
         {
             // 30x30 sections give the 900 entities the on-screen text reports; the object is kept
             // by the engine, not this local.
-            MEGridSystem img = new MEGridSystem("GridSystemTest", new Vector3(0), Matrix.Identity, 30, 30, 5f, 100, 100, "Content/Textures/GridSectionTexture");
+            MEGridSystem gridSystem = new MEGridSystem("GridSystemTest", new Vector3(0), Matrix.Identity, 30, 30, 5f, 100, 100, "Content/Textures/GridSectionTexture");
         }
 
         public override void UnloadContent()
