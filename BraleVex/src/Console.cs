@@ -595,7 +595,7 @@ namespace BraleVex
             if (m_fFont != null)
             {
                 fontHeight = (int)(m_fFont.MeasureString("a").Y);
-                lineHeight = (int)m_fFont.LineSpacing;
+                lineHeight = m_fFont.LineSpacing;
                 return true;
             }
 
