@@ -321,12 +321,6 @@ namespace MinimizeEngine.Entities
         /// <param name="rotation">Transformation matrix to edit rotation</param>
         public MEBaseEntity(string name, Vector3 position, Matrix rotation)
         {
-            //create a list to store components
-            mComponentList = new List<MEBaseComponent>();
-
-            //And do the same for children
-            mChildren = new List<MEBaseEntity>();
-
             //Give the entity a unique ID
             mID = mTotalIDs;
 
@@ -358,12 +352,6 @@ namespace MinimizeEngine.Entities
             if (isRoot)
             {
                 IsRootEntity = isRoot;
-                //create a list to store components
-                mComponentList = new List<MEBaseComponent>();
-
-                //And do the same for children
-                mChildren = new List<MEBaseEntity>();
-
                 //Give the entity a unique ID
                 mID = mTotalIDs;
 
