@@ -485,11 +485,11 @@ namespace BraleVex
                 if (Char.IsLetterOrDigit(lastn) && Char.IsLetterOrDigit(char1))
                 {
                     // The empty loop walks from space to space. It stops when a space lies at or
-                    // beyond maxLength - 1, or when IndexOf returns -1. At that point temp holds
+                    // beyond maxLength - 1, or when IndexOf returns -1. At that point previousSpace holds
                     // the last space before that index, or -1 if there is none.
                     int last = -1;
-                    int temp = -2;
-                    for (; last < maxLength - 1 && last > temp; temp = last, last = str.IndexOf(' ', last + 1))
+                    int previousSpace = -2;
+                    for (; last < maxLength - 1 && last > previousSpace; previousSpace = last, last = str.IndexOf(' ', last + 1))
                     {
                     }
 
@@ -498,7 +498,7 @@ namespace BraleVex
                     
                     //If there are no whitespaces to break at
                     //Add the string up until the max length
-                    if (temp <= 0 || next - temp > maxLength)
+                    if (previousSpace <= 0 || next - previousSpace > maxLength)
                     {
                         list.Add(str.Substring(0, maxLength));
                         str = str.Remove(0, maxLength);
@@ -508,8 +508,8 @@ namespace BraleVex
                     {
                         // The break is made at the space, and the space itself stays at the start
                         // of the next piece.
-                        list.Add(str.Substring(0, temp));
-                        str = str.Remove(0, temp);
+                        list.Add(str.Substring(0, previousSpace));
+                        str = str.Remove(0, previousSpace);
                     }
                 }
                 else
